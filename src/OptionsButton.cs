@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// The click handler is empty, so clicking does nothing.
+/// </summary>
+public class OptionsButton : MonoBehaviour {
+	void OnClick(){
+	}
+}

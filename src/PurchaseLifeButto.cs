@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// Opens the life purchase dialog after the click sound.
+/// </summary>
+public class PurchaseLifeButto : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+
+	void OnClick(){
+		MusicManager.GetInstance().PlayButtonClickSound();
+		MessageWindow.GetInstance().PurchaseLife();
+	}
+}
