@@ -160,7 +160,7 @@ public class GameTopBannerView : MonoBehaviour {
 			targetMushroomObj.SetActive(false);
 			targetRescueObj.SetActive(false);
 			break;
-		case StageManager.STAGE_MODE_MUD:
+		case StageManager.STAGE_MODE_MUD_CLEAR:
 			targetScoreObj.SetActive(false);
 			targetMudObj.SetActive(true);
 			targetGatherObj.SetActive(false);
@@ -219,7 +219,7 @@ public class GameTopBannerView : MonoBehaviour {
 		{
 		case StageManager.STAGE_MODE_SCORE:
 			break;
-		case StageManager.STAGE_MODE_MUD:
+		case StageManager.STAGE_MODE_MUD_CLEAR:
 			{
 				int mudNum = StageManager.GetInstance().GetMudNum();
 				int target = StageManager.GetInstance().GetTargetMud();

@@ -211,6 +211,7 @@ public class GameView : MonoBehaviour {
 	public void OnNextStagePanelFadeOutComplete()
 	{
 		_stage ++;
+		UserManager.GetInstance().Stage = _stage;
 		GameEngine.GetInstance().GameStart();
 	}
 	
@@ -412,5 +413,6 @@ public class GameView : MonoBehaviour {
 		_score += v;
 		// SetNumber is used here while the start paths use SetNumberIm to set the number at once.
 		_scoreScript.SetNumber(_score);
+		GameTopBannerView.GetInstance().UpdateStars(_score);
 	}
 }

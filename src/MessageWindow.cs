@@ -19,6 +19,7 @@ public class MessageWindow : MonoBehaviour {
 
 	public const int MESSAGE_WINDOW_EXIT_GAME_CONFIRM=7;
 	public const int MESSAGE_WINDOW_QUIT_GAME=8;
+	public enum WINDOWTYPE { FREELIFE = 11, PURCHASELINE, PURCHASEGOLD, RATE, LOGOUT } // no window's Type takes these yet (it is 3 or 4)
 	private float tweenTime=0.2f;
 	private float boundValue=40;
 	public const int BANNER_FRAME_MAX=100;

@@ -27,6 +27,7 @@ public class StageFailPlayOnButton : MonoBehaviour {
         MessageWindow.GetInstance().StageFailedClose();
         // Moves are added before the coins are taken, so both happen in this single click.
         StageManager.GetInstance().StageMoves += 4;
+        GameTopBannerView.GetInstance().UpdateMoves();
         UserManager.GetInstance().UseCorns( 70 );
 
     }

@@ -60,6 +60,7 @@ public class StagePassPanel : MonoBehaviour
         // starIndex 1 means the first star is in flight; a count of 0 stops here and no star
         // flies.
         StageManager.SetStageStars(UserManager.GetInstance().Stage, GameTopBannerView.GetInstance().GetStageStars());
+        MapPanel.GetInstance().UpdateStageStatus(UserManager.GetInstance().Stage);
         starIndex = 1;
         if ( GameTopBannerView.GetInstance().GetStageStars() < 1 )
         {

@@ -34,7 +34,7 @@ public class StageTargetBannerText : MonoBehaviour {
 				_label.text +=  "\nYou can draw " + StageManager.GetInstance().StageMoves + " lines";
 			break;
 		case StageManager.STAGE_MODE_DIAMOND:
-			_label.text = "Collet " + StageManager.GetInstance().TargetDiamondNum 
+			_label.text = "Collect " + StageManager.GetInstance().TargetDiamondNum 
 				+ " diamonds";
 			if(StageManager.GetInstance().StageMoves > 0)
 				_label.text +=  "\nYou can draw " + StageManager.GetInstance().StageMoves + " lines";
