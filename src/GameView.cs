@@ -212,6 +212,7 @@ public class GameView : MonoBehaviour {
 	{
 		_stage ++;
 		UserManager.GetInstance().Stage = _stage;
+		_scoreScript.SetNumberIm(0);
 		GameEngine.GetInstance().GameStart();
 	}
 	
