@@ -463,7 +463,7 @@ public class AdBannerManager : MonoBehaviour {
 	
 	public void HandleAdLoaded(object sender, EventArgs args) {
 		print("HandleAdLoaded event received.");
-		if (userAdmob) {
+		if (userAdmob && adDisabled != 1) {
 			bannerView.Show ();
 		}
 	}

@@ -258,8 +258,9 @@ public class FacebookLeaderboardPannel : MonoBehaviour
 	
 	/// <summary>
 	/// Handles at most one recognised request per call. It shows its message window and returns,
-	/// and the callbacks that follow call back in here for the next one. Requests from another
-	/// application id, or with an unknown data prefix, are dropped in the same call without any UI.
+	/// and the callbacks that follow call back in here for the next one. Friend invites, requests
+	/// from another application id, or with an unknown data prefix, are dropped in the same call
+	/// without any UI.
 	/// </summary>
 	public void CheckPendingAppRequest()
 	{
@@ -337,7 +338,7 @@ public class FacebookLeaderboardPannel : MonoBehaviour
 				
 				gRequestItems.RemoveAt(0);
 				RemoveAppRequestById(dict["id"].ToString());
-				return;
+				continue;
 			}
 			else
 			{
@@ -449,7 +450,7 @@ public class FacebookLeaderboardPannel : MonoBehaviour
 		v[0] = fid;
 		
 		FB.AppRequest("Have fun and play with me !!", v, string.Empty,null,null,
-			"ConfirmFriendLifeRequest:"+FB.UserId, FacebookPlayer.GetInstance().PlayerName+"Give you a life!!",
+			"ConfirmFriendLifeRequest:"+FB.UserId, FacebookPlayer.GetInstance().PlayerName+" Give you a life!!",
 			GiveFriendLifeCallback);
 	}
 	
@@ -626,7 +627,7 @@ public class FacebookLeaderboardPannel : MonoBehaviour
 			}
 			
 			ParseConnection.GetInstance().UpdateLocalScoreToServer();
-			
+			ParseConnection.GetInstance().UpdateMyScoresToLocal();
 			
 			SaveFacebookToken(FB.AccessToken);
 			CheckURI();
@@ -955,7 +956,7 @@ public class FacebookLeaderboardPannel : MonoBehaviour
 			iconObj.transform.Rotate(new Vector3(0,0,1), Random.Range(-5,5));
 
 			dragPanelContents = sender.GetComponent(typeof(UIDragPanelContents)) as UIDragPanelContents;
-			dragPanelContents.draggablePanel = fStageDraggablePanel;
+			dragPanelContents.draggablePanel = fStageScoreDraggablePanel;
 			
 			rankLabel = sender.transform.FindChild("iconObj").FindChild("Rank-Label").GetComponent(typeof(UILabel)) as UILabel;
             friendNameLabel = sender.transform.FindChild("friendName-Label").GetComponent(typeof(UILabel)) as UILabel;
@@ -1000,7 +1001,7 @@ public class FacebookLeaderboardPannel : MonoBehaviour
 			iconObj.transform.Rotate(new Vector3(0,0,1), Random.Range(-5,5));
 			
 			dragPanelContents = sender.GetComponent(typeof(UIDragPanelContents)) as UIDragPanelContents;
-			dragPanelContents.draggablePanel = fStageDraggablePanel;	
+			dragPanelContents.draggablePanel = fStageScoreDraggablePanel;	
 			friendNameLabel = sender.transform.FindChild("iconObj").FindChild("friendName-Label").GetComponent(typeof(UILabel)) as UILabel;
 			friendNameLabel.text = name.ToString();
 			
@@ -1016,8 +1017,7 @@ public class FacebookLeaderboardPannel : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Same two-pass layout as ConstructScoresLeaderBoard, but ranked by highest stage reached. It
-	/// also reuses fStageDraggablePanel.
+	/// Same two-pass layout as ConstructScoresLeaderBoard, but ranked by highest stage reached.
 	/// </summary>
 	public void ConstructStageLeaderBoard()
 	{

@@ -70,5 +70,6 @@ public class GameCenterConnection : MonoBehaviour {
 	}
 	
 	public void ShowLeaderboard() {
+		Social.localUser.Authenticate(HandleAuthenticatedShowLeaderboard);
 	}
 }

@@ -3540,6 +3540,7 @@ public class GameEngine : MonoBehaviour {
             MessageWindow.GetInstance().ShowWarning("Purchase succeed. Have fun!!");
             IAPConnection.GetInstance().Purchasing = false;
             UserManager.GetInstance().AdDisabled = true;
+            AdBannerManager.GetInstance().DisableAd();
         }
         else if (result.Equals("FAIL"))
         {
@@ -3562,6 +3563,7 @@ public class GameEngine : MonoBehaviour {
             MessageWindow.GetInstance().ShowWarning("Restore succeed. Have fun!!");
             IAPConnection.GetInstance().Purchasing = false;
             UserManager.GetInstance().AdDisabled = true;
+            AdBannerManager.GetInstance().DisableAd();
         }
     }
 

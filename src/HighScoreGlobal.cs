@@ -184,7 +184,7 @@ public class HighScoreGlobal : MonoBehaviour {
 			byte[] bytes  = System.Text.Encoding.GetEncoding("UTF-8").GetBytes(Json.Serialize(reqDict));
 			Debug.Log("GetLeaderBoard   enter. json=" + Json.Serialize(reqDict)); 
 
-			HTTP.Request request = new HTTP.Request("GET", "https://api.parse.com/1/classes/GameScore?limit="+RECORD_NUM+"&order=-Score&keys=NickName,Score,Country", bytes);
+			HTTP.Request request = new HTTP.Request("GET", "https://api.parse.com/1/classes/GameScore?limit="+RECORD_NUM+"&order=-Score&keys=NickName,Score,Country&where={\"Score\":{\"$gte\":0}}", bytes);
 			request.AddHeader("X-Parse-Application-Id", PARSE_APP_ID );
 			request.AddHeader("X-Parse-REST-API-Key", REST_API_KEY );
 			request.Send(GetLeaderBoardHandler);

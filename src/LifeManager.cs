@@ -199,6 +199,8 @@ public class LifeManager : MonoBehaviour {
 			Debug.Log("LifeManager   ReadRecords  caculate life grow");
 			currentLives += GetAndUpdateLifeGrowSinceLastGame();
 			if (currentLives > maxLivesCount) currentLives = maxLivesCount;
+			PlayerPrefs.SetInt(LifeManager.LIFE_COUNT_RECORD, currentLives);
+			PlayerPrefs.Save();
 		}
 	}
 	

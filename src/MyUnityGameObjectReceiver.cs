@@ -34,7 +34,7 @@ public class MyUnityGameObjectReceiver : MonoBehaviour {
 			} else if (IABConnection.GetInstance().PurchaseID.Equals("gq_disablead")) {
 				GameEngine.GetInstance().PurchaseCorns("REMOVEAD", string.Empty);
 			} else {
-				MessageWindow.GetInstance().ShowWarning("Purchased item: [" + message + "]");
+				MessageWindow.GetInstance().ShowWarning("Purchased item: [" + IABConnection.GetInstance().PurchaseID + "]");
 			}
 		} else {
 			GameEngine.GetInstance().PurchaseCorns("FAIL", message);

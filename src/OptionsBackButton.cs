@@ -1,11 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// NGUI calls OnClick here, but the handler does nothing.
+/// Closes the settings window.
 /// </summary>
 public class OptionsBackButton : MonoBehaviour {
 
     void OnClick()
     {
+        MessageWindow.GetInstance().CloseSettingWindow();
     }
 }

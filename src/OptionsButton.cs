@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// The click handler is empty, so clicking does nothing.
+/// Opens the settings window.
 /// </summary>
 public class OptionsButton : MonoBehaviour {
 	void OnClick(){
+		MessageWindow.GetInstance().ShowSettingWindow();
 	}
 }

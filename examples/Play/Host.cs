@@ -25,6 +25,7 @@ namespace Play
 		public void Start()
 		{
 			ResetStatics(typeof(GameEngine).Assembly);
+			ResetStatics(typeof(FB).Assembly);
 			Engine.Reset();
 			if (ParseHost.Url != null) Engine.MapHost("api.parse.com", ParseHost.Url);
 			Scene = new Scene();
@@ -36,23 +37,24 @@ namespace Play
 			Settle();
 		}
 
-		static Dictionary<FieldInfo, object> initial;
+		static readonly Dictionary<Assembly, Dictionary<FieldInfo, object>> initial = new Dictionary<Assembly, Dictionary<FieldInfo, object>>();
 
-		// A new process: every static field of the game goes back to the value its class starts with.
+		// A new process: every static field of the game and the libraries goes back to the value its class starts with.
 		static void ResetStatics(Assembly game)
 		{
-			if (initial == null)
+			Dictionary<FieldInfo, object> start;
+			if (!initial.TryGetValue(game, out start))
 			{
-				initial = new Dictionary<FieldInfo, object>();
+				initial[game] = start = new Dictionary<FieldInfo, object>();
 				foreach (Type t in game.GetTypes())
 				{
 					if (t.IsGenericTypeDefinition) continue;
 					System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if (!f.IsLiteral && !f.IsInitOnly) initial[f] = f.GetValue(null);
+						if (!f.IsLiteral && !f.IsInitOnly) start[f] = f.GetValue(null);
 				}
 			}
-			foreach (KeyValuePair<FieldInfo, object> f in initial) f.Key.SetValue(null, f.Value);
+			foreach (KeyValuePair<FieldInfo, object> f in start) f.Key.SetValue(null, f.Value);
 		}
 
 		public bool Quit { get { return Engine.QuitRequested; } }
@@ -244,8 +246,8 @@ namespace Play
 
 		static void Visible(Transform t, string path, StringBuilder sb)
 		{
-			// The map is summed up by Map; effects and blank button art say nothing.
-			if (!t.gameObject.activeInHierarchy || t.name == "Map" || t.GetComponent(typeof(CFX_Demo_RandomDir)) != null) return;
+			// The map is summed up by Map; effects, blank button art and parts moved far off screen say nothing.
+			if (!t.gameObject.activeInHierarchy || t.name == "Map" || t.GetComponent(typeof(CFX_Demo_RandomDir)) != null || t.localPosition.x >= 10000) return;
 			UILabel label = t.GetComponent(typeof(UILabel)) as UILabel;
 			if (label != null && label.alpha > 0 && !string.IsNullOrEmpty(label.text))
 				sb.AppendLine("  " + path + ": \"" + label.text.Replace("\n", "\\n") + "\"");

@@ -24,10 +24,19 @@ namespace Play
 	public static class ParseHost
 	{
 		public static string Url;
+		static ParseServer server;
 
 		public static void Start()
 		{
-			if (Url == null) Url = ParseServer.Start(Environment.GetEnvironmentVariable("PARSE_DATA")).BaseUrl;
+			if (Url == null) Restart(Environment.GetEnvironmentVariable("PARSE_DATA"));
+		}
+
+		/// <summary>Replaces the server by a new one seeded from the file (or empty); the next launch maps api.parse.com to it.</summary>
+		public static void Restart(string seedFile)
+		{
+			if (server != null) server.Stop();
+			server = ParseServer.Start(seedFile);
+			Url = server.BaseUrl;
 		}
 	}
 }

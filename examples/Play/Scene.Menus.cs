@@ -19,7 +19,7 @@ namespace Play
 			}
 			GameObject player = Obj("Player-Obj", map.transform);
 			GameObject musk = Obj("map-Musk", map.transform);
-			for (int i = 0; i <= 20; i++) Sprite("muskCloud" + i, musk.transform, "cloud");
+			for (int i = 1; i <= 20; i++) Sprite("muskCloud" + i, musk.transform, "cloud");
 			map.AddComponent(typeof(MapPanel));
 			FacebookPlayer fp = (FacebookPlayer)Obj("FacebookPlayer", view).AddComponent(typeof(FacebookPlayer));
 			fp._playerObj = player;
@@ -153,6 +153,7 @@ namespace Play
 				UICheckbox cb = Add<UICheckbox>(n, options.transform);
 				cb.eventReceiver = options;
 				cb.functionName = n == "BGMCheckbox" ? "OnActivateBGM" : n == "SECheckbox" ? "OnActivateSE" : "OnActivateMagic";
+				cb.checkSprite = Sprite("Checkmark", cb.transform, "checkmark");
 			}
 			options.AddComponent(typeof(OptionsPanel));
 			((MuteButtonClick)Obj("MusicButton", setting.transform, typeof(UISprite), typeof(MuteButtonClick)).GetComponent(typeof(MuteButtonClick)))._forMusic = true;
@@ -163,16 +164,20 @@ namespace Play
 			mw.stageTargetBannerPrefab = banner;
 			mw.splashTimeBannerPrefab = Window("SplashTimeBanner", "Label");
 			((UILabel)mw.splashTimeBannerPrefab.transform.FindChild("Label").GetComponent(typeof(UILabel))).text = "Splash time!";
+			// Templates only once complete, so that all their parts stay outside the scene.
+			foreach (GameObject w in new[] { mw.warningWindowPrefab, mw.messageWindowPrefab, coins, lifeStore, mw.stageFailedWindowPrefab, mw.pauseWindowPrefab,
+				mw.reviewWindowPrefab, friend, setting, banner, mw.splashTimeBannerPrefab })
+				Prefab(w);
 		}
 
-		/// <summary>A window prefab: an optional label and one button per script, named after it.</summary>
+		/// <summary>A window template: an optional label and one button per script, named after it.</summary>
 		static GameObject Window(string name, string label, params Type[] buttons)
 		{
 			GameObject w = Obj(name, null);
 			Sprite("Background", w.transform, "windowBg");
 			if (label != null) Label(label, w.transform);
 			foreach (Type b in buttons) Button(b.Name, w.transform, b, b.Name.Replace("Button", ""));
-			return Prefab(w);
+			return w;
 		}
 
 		void BuildManagers()
