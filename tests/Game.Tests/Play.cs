@@ -1,4 +1,5 @@
 // Plays the board as a player would: finds a line of touching fruits of one kind and drags it.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -29,13 +30,23 @@ namespace Game.Tests
 			return null;
 		}
 
-		/// <summary>A line of at least min fruits through cell (r, c), starting there.</summary>
+		/// <summary>A line of min fruits through cell (r, c), starting there or beside it.</summary>
 		public static List<int[]> LineFrom(Game g, int r, int c, int min = 3)
 		{
 			GameCube start = Cube(g, r, c);
 			if (start == null || start.Covered || start.Trapped || start.IsChained()) return null;
 			List<int[]> path = new List<int[]> { new[] { r, c } };
-			return Extend(g, path, start.GetCubeType(), min, min) ? path : null;
+			if (Extend(g, path, start.GetCubeType(), min, min)) return path;
+			// Or second in a line that starts beside it.
+			for (int dr = -1; dr <= 1; dr++)
+				for (int dc = -1; dc <= 1; dc++)
+				{
+					GameCube n = Cube(g, r + dr, c + dc);
+					if ((dr == 0 && dc == 0) || n == null || n.Covered || n.GetCubeType() != start.GetCubeType()) continue;
+					path = new List<int[]> { new[] { r + dr, c + dc }, new[] { r, c } };
+					if (Extend(g, path, start.GetCubeType(), min, min)) return path;
+				}
+			return null;
 		}
 
 		static bool Extend(Game g, List<int[]> path, int type, int min, int max)
@@ -81,19 +92,28 @@ namespace Game.Tests
 			g.Click("NewGameButton");
 		}
 
-		/// <summary>Draws lines until the stage is won or lost; true when the stage-passed view shows.</summary>
-		public static bool PlayOut(Game g, int min = 3, int max = 20, params int[][] from)
+		/// <summary>Draws lines, through a wanted cell where it can, until the stage is won or lost; true when the stage-passed view shows.</summary>
+		public static bool PlayOut(Game g, int min = 3, Func<int, int, bool> want = null)
 		{
 			for (int i = 0; i < 60 && UIManager.GetInstance().CurrentView() == 2 && !FailShown(); i++)
 			{
-				List<int[]> line = null;
-				foreach (int[] cell in from) if (line == null) line = LineFrom(g, cell[0], cell[1]);
-				if (line == null) line = FindLine(g, min, max);
-				if (line == null) line = FindLine(g, 3, max);
+				List<int[]> line = Next(g, min, want);
 				if (line == null) g.Host.Frames(200);
 				else g.Host.Drag(line);
 			}
 			return UIManager.GetInstance().CurrentView() == 8;
+		}
+
+		public static List<int[]> Next(Game g, int min, Func<int, int, bool> want)
+		{
+			GameEngine ge = GameEngine.GetInstance();
+			for (int r = 0; r < ge.row && want != null; r++)
+				for (int c = 0; c < ge.colum; c++)
+				{
+					List<int[]> line = want(r, c) ? LineFrom(g, r, c) : null;
+					if (line != null) return line;
+				}
+			return FindLine(g, min) ?? FindLine(g, 3);
 		}
 
 		public static bool FailShown() { return GameObject.Find("MessageWindow/StageFailed(Clone)") != null; }

@@ -1,4 +1,5 @@
 // A stage of each mode won through the game's own code, and the rule that a replay starts from the stage's own cells.
+using System;
 using UnityEngine;
 using Xunit;
 
@@ -6,32 +7,32 @@ namespace Game.Tests
 {
 	public class StageTests
 	{
-		static bool Win(int stage, int min, params int[][] from)
+		static bool Win(int stage, int min, Func<int, int, bool> want = null)
 		{
 			using (Game g = new Game())
 			{
 				Play.Start(g, stage);
 				Assert.Equal(stage, UserManager.GetInstance().Stage);
-				return Play.PlayOut(g, min, 20, from);
+				return Play.PlayOut(g, min, want);
 			}
 		}
 
-		static int[] Cell(int r, int c) { return new[] { r, c }; }
+		static StageManager Stage { get { return StageManager.GetInstance(); } }
 
 		[Fact]
 		public void ScoreStageIsWon() { Assert.True(Win(9, 4)); }
 
 		[Fact]
-		public void MudStageIsWonByClearingTheMud() { Assert.True(Win(4, 3, Cell(4, 2), Cell(4, 3), Cell(4, 4))); }
+		public void MudStageIsWonByClearingTheMud() { Assert.True(Win(4, 3, (r, c) => Stage.BackgroundMud(r, c))); }
 
 		[Fact]
 		public void GatherStageIsWonByCollectingFruit() { Assert.True(Win(5, 3)); }
 
 		[Fact]
-		public void DiamondStageIsWonWhenTheDiamondReachesTheBottom() { Assert.True(Win(8, 3, Cell(7, 3), Cell(6, 3))); }
+		public void DiamondStageIsWonWhenTheDiamondReachesTheBottom() { Assert.True(Win(8, 3, (r, c) => c == 3 && (r == 7 || r == 6))); }
 
 		[Fact]
-		public void MushroomStageIsWonByBreakingTheMushrooms() { Assert.True(Win(7, 3, Cell(4, 3))); }
+		public void MushroomStageIsWonByBreakingTheMushrooms() { Assert.True(Win(7, 3, (r, c) => Stage.BackgroundBlockMushroom(r, c - 1) || Stage.BackgroundBlockMushroom(r, c + 1))); }
 
 		[Fact]
 		public void RescueStageIsWonByBeamsFreeingTrappedFruit() { Assert.True(Win(6, 7)); }
