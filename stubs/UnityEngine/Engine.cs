@@ -361,8 +361,8 @@ namespace UnityEngine
 			for (Type t = from.GetType(); t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized) continue;
-					if (own && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+					if (f.IsInitOnly) continue;
+					if (own && !f.IsPublic) continue;
 					object v = f.GetValue(from);
 					if (v is Object || v is IList || f.FieldType.IsValueType || v is string || own)
 						f.SetValue(to, Remap(v, map));
@@ -389,7 +389,4 @@ namespace UnityEngine
 			return v;
 		}
 	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
 }

@@ -82,8 +82,7 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		public Material(Shader shader) { this.shader = shader; }
-		public Shader shader { get; set; }
+		public Material(Shader shader) { }
 		public Texture mainTexture { get; set; }
 	}
 
@@ -132,7 +131,6 @@ namespace UnityEngine
 
 		public WWW(string url, byte[] postData, Hashtable headers)
 		{
-			this.url = url;
 			Engine.RunAsync(() =>
 			{
 				HttpRequestMessage req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, Engine.MapUrl(url));
@@ -158,7 +156,6 @@ namespace UnityEngine
 			});
 		}
 
-		public string url { get; private set; }
 		public bool isDone { get; private set; }
 		public string error { get; private set; }
 		public byte[] bytes { get { return data ?? new byte[0]; } }

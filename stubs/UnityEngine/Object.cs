@@ -85,8 +85,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T GetComponent<T>() where T : Component { return GetComponent(typeof(T)) as T; }
-
 		public Component AddComponent(Type type)
 		{
 			Component c = (Component)Activator.CreateInstance(type, true);
@@ -95,8 +93,6 @@ namespace UnityEngine
 			Engine.Added(c);
 			return c;
 		}
-
-		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
 		/// <summary>Calls the named method on every MonoBehaviour of the object, private ones too; a missing receiver is ignored.</summary>
 		public void SendMessage(string methodName, object value = null)
@@ -127,7 +123,6 @@ namespace UnityEngine
 		public override string name { get { return _gameObject.name; } set { _gameObject.name = value; } }
 
 		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
-		public T GetComponent<T>() where T : Component { return _gameObject.GetComponent<T>(); }
 		public void SendMessage(string methodName, object value = null) { _gameObject.SendMessage(methodName, value); }
 	}
 
@@ -220,7 +215,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
 		/// <summary>Relative to the current rotation, about the object's own axis.</summary>
 		public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
@@ -252,8 +246,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-
-		public Transform Find(string name) { return FindChild(name); }
 
 		public void DetachChildren()
 		{

@@ -29,8 +29,6 @@ namespace UnityEngine
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
 
 		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
-
-		public static float value { get { return (float)rng.NextDouble(); } }
 	}
 
 	public sealed class Screen
@@ -40,13 +38,12 @@ namespace UnityEngine
 		public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended }
 
-	public enum KeyCode { None = 0, Escape = 27 }
+	public enum KeyCode { Escape = 27 }
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public TouchPhase phase { get; set; }
 	}
@@ -78,7 +75,6 @@ namespace UnityEngine
 		static readonly bool on = Environment.GetEnvironmentVariable("GAME_LOG") == "1";
 		public static void Log(object message) { if (on) Console.Error.WriteLine(message); }
 		public static void LogError(object message) { if (on) Console.Error.WriteLine("ERROR " + message); }
-		public static void LogWarning(object message) { if (on) Console.Error.WriteLine("WARNING " + message); }
 	}
 
 	/// <summary>Keyed ints and strings, written to PlayerPrefs.json under persistentDataPath on Save and read back at the next start.</summary>
@@ -103,7 +99,6 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue = "") { object v; return prefs.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
 		public static void SetInt(string key, int value) { prefs[key] = value; }
 		public static void SetString(string key, string value) { prefs[key] = value; }
-		public static bool HasKey(string key) { return prefs.ContainsKey(key); }
 	}
 
 	public enum SystemLanguage { Chinese, ChineseSimplified, ChineseTraditional, English, French, German, Japanese, Spanish, Unknown }
