@@ -2,7 +2,6 @@
 // commands into clicks, drags and keys, as Unity and NGUI's UICamera would.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -99,7 +98,7 @@ namespace Play
 			return false;
 		}
 
-		/// <summary>An object by "/"-separated path from a root, or by a name that only one live object has.</summary>
+		/// <summary>An object by a "/"-separated path from a root or from any object of that name, or by its name alone (the first live one).</summary>
 		public GameObject Find(string path)
 		{
 			string[] parts = path.Split('/');
