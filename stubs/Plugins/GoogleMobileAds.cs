@@ -55,7 +55,7 @@ namespace GoogleMobileAds.Api
 
 	public class BannerView
 	{
-		bool destroyed, loaded, shown;
+		bool destroyed, shown;
 
 		public BannerView(string adUnitId, AdSize adSize, AdPosition position) { }
 
@@ -71,7 +71,6 @@ namespace GoogleMobileAds.Api
 			Engine.Later(1, () =>
 			{
 				if (destroyed) return;
-				loaded = true;
 				if (AdLoaded != null) AdLoaded(this, EventArgs.Empty);
 			});
 		}
@@ -95,7 +94,7 @@ namespace GoogleMobileAds.Api
 		{
 			if (shown && !destroyed) Engine.Say("[ad] banner hidden");
 			destroyed = true;
-			loaded = shown = false;
+			shown = false;
 		}
 	}
 
