@@ -51,6 +51,13 @@ public class GameCenterConnection : MonoBehaviour {
 	}
 	
 	public void ReportScore(string leaderboardId, long score) {
+		if (Social.localUser.authenticated) {
+			Social.ReportScore(score, leaderboardId, HandleScoreReported);
+		} else {
+			_leaderBoardID = leaderboardId;
+			_score = score;
+			Social.localUser.Authenticate(HandleAuthenticatedReportScore);
+		}
 	}
 	
 	void HandleAuthenticatedReportScore(bool success) {

@@ -112,6 +112,11 @@ public class GameView : MonoBehaviour {
 		StagePassPanel.GetInstance().PanelPreload();
 		UIManager.GetInstance().ShowView(8);
 		MusicManager.GetInstance().PlaySE(12);
+		// The final score goes to the global board, Game Center and the local board.
+		HighScoreGlobal.GetInstance().UpdateHighScore(_score);
+		HighScoreGlobal.GetInstance().SubmitLocalScore(_score, UserManager.GetInstance().GetUserName());
+		// The map marker moves on only while the won stage is above the highest one.
+		FacebookPlayer.GetInstance().GotoStage(UserManager.GetInstance().Stage);
 		
 		// Unlocks the following stage and records the current one as highest before the map
 		// refreshes it.

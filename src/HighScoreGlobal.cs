@@ -245,6 +245,9 @@ public class HighScoreGlobal : MonoBehaviour {
 		Dictionary<string,object> dict = Json.Deserialize( response.Text ) as Dictionary<string,object>;
 		Debug.Log("!!!!!!!! NewScoreAndInfoHandler id="  + dict["objectId"]); 
 		SetID(dict["objectId"].ToString()); 
+
+		GetRanks();
+		GetLeaderBoard();
 	}
 
 	private string ScoreAndInfoJson()

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Local leaderboard panel that currently only empties its "grid".
+/// Lists the local high scores that HighScoreGlobal keeps. Each row is an itemPrefab instance
+/// placed under the "grid" child and laid out by UIGrid.
 /// </summary>
 public class LocalLeaderBoardPanel : MonoBehaviour {
 	static LocalLeaderBoardPanel _instance;
@@ -26,7 +27,7 @@ public class LocalLeaderBoardPanel : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Clears all rows. The grid is left empty after the call.
+	/// Rebuilds the list on each call. Ranks run from 1 and stop at the first entry without a score.
 	/// </summary>
 	public void ConstructLeaderBoard(){
 		int ccount = grid.transform.childCount;
@@ -36,6 +37,25 @@ public class LocalLeaderBoardPanel : MonoBehaviour {
 		}
 		// Detaching removes the pending-destroyed rows at once so Reposition ignores them.
 		grid.transform.DetachChildren();
+
+		HighScoreGlobal hsg = HighScoreGlobal.GetInstance();
+		for(int rank=1; rank<=hsg.LocalLeaderBoardSize; rank++){
+			if (hsg.GetLocalScoreValue(rank) <= 0) break;
+
+			GameObject obj = Instantiate(itemPrefab) as GameObject;
+			UILabel rankLabel = (obj.transform.FindChild("Rank-Label").GetComponent(typeof(UILabel)) as UILabel);
+			UILabel nameLabel = (obj.transform.FindChild("Name-Label").GetComponent(typeof(UILabel)) as UILabel);
+			UILabel scoreLabel = (obj.transform.FindChild("Score-Label").GetComponent(typeof(UILabel)) as UILabel);
+
+			obj.transform.parent = grid.transform;
+			obj.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+			obj.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
+
+			rankLabel.text = rank.ToString();
+			nameLabel.text = hsg.GetLocalScoreName(rank);
+			scoreLabel.text = hsg.GetLocalScoreValue(rank).ToString();
+		}
+
 		grid.Reposition();
 	}
 }

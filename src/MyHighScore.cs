@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Caches its label. The _prefix flag is not read here.
+/// Shows HighScoreGlobal's high score every frame. The _prefix flag is not read here.
 /// </summary>
 public class MyHighScore : MonoBehaviour {
 	UILabel _label;
@@ -13,5 +13,6 @@ public class MyHighScore : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
+		_label.text = HighScoreGlobal.GetInstance().MyHighScore.ToString();
 	}
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Caches its label. The _prefix flag is not read here.
+/// Shows HighScoreGlobal's nickname every frame. The _prefix flag is not read here.
 /// </summary>
 public class MyNickName : MonoBehaviour {
 	UILabel _label;
@@ -13,6 +13,6 @@ public class MyNickName : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-	
+		_label.text = HighScoreGlobal.GetInstance().NickName;
 	}
 }

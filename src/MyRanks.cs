@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Caches the UILabel on this object.
+/// Shows HighScoreGlobal's rank for the player every frame.
 /// </summary>
 public class MyRanks : MonoBehaviour {
 	UILabel _label;
@@ -12,6 +12,6 @@ public class MyRanks : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		
+		_label.text = HighScoreGlobal.GetInstance().MyRanks.ToString();
 	}
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The click handler is empty, so clicking does nothing.
+/// Asks HighScoreGlobal for the player's rank and the global leaderboard again when clicked.
 /// </summary>
 public class RefreshRanksButton : MonoBehaviour {
 
@@ -16,5 +16,7 @@ public class RefreshRanksButton : MonoBehaviour {
 	}
 
 	void OnClick(){
+		HighScoreGlobal.GetInstance().GetRanks();
+		HighScoreGlobal.GetInstance().GetLeaderBoard();
 	}
 }

@@ -36,13 +36,15 @@ public class SettingManager {
 	}
 
 	/// <summary>
-	/// Also starts or stops the background music, since OptionsPanel only calls this setter.
+	/// Also starts or stops the background music, since OptionsPanel only calls this setter. On,
+	/// it plays at the normal volume, which the mute button may have left at 0.
 	/// </summary>
 	public void SetBGMEnable(bool enable) {
 		Save(BGM_ENABLE, enable);
 
 		if (MusicManager.GetInstance() != null) {
 			if (enable) {
+				MusicManager.SetBGMVolume(36.0f);
 				MusicManager.GetInstance().PlayBGM();
 			}else{
 				MusicManager.GetInstance().StopBGM();

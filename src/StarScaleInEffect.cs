@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// A star of the stage-passed panel: it scales from its own scale to TargetScale over a few
-/// frames, then tells StagePassPanel once that it has finished.
+/// frames, then tells StagePassPanel once that it has finished and goes.
 /// </summary>
 public class StarScaleInEffect : MonoBehaviour {
 	// Frames the scaling takes.
@@ -35,5 +35,7 @@ public class StarScaleInEffect : MonoBehaviour {
 
 		_scaling = false;
 		StagePassPanel.GetInstance().StageStarScaleFinish();
+		// The slot is lit now: the flying star goes.
+		Destroy(gameObject);
 	}
 }

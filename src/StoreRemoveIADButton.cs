@@ -13,7 +13,7 @@ public class StoreRemoveIADButton : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Returns early while a purchase is running; nothing else is done.
+    /// Returns early while a purchase is running; otherwise buys ad removal.
     /// </summary>
     void OnClick()
     {
@@ -21,5 +21,7 @@ public class StoreRemoveIADButton : MonoBehaviour {
         {
             return;
         }
+        IAPConnection.GetInstance().Purchasing = true;
+        IAPConnection.GetInstance().BuyDisableAD();
     }
 }

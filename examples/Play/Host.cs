@@ -222,9 +222,11 @@ namespace Play
 			return sb.ToString();
 		}
 
-		// Stage buttons by their sprite, runs of equal ones together, and the clouds left.
+		// Stage buttons by their sprite, runs of equal ones together, the clouds left and the stage the player's marker stands at.
 		static string Map()
 		{
+			Vector3 marker = GameObject.Find("Player-Obj").transform.localPosition;
+			string at = "none";
 			StringBuilder sb = new StringBuilder("map:");
 			string run = null;
 			int from = 1;
@@ -232,6 +234,8 @@ namespace Play
 			{
 				Transform bg = i > MapPanel.STAGE_NUM ? null : GameObject.Find("Stage" + i).transform.FindChild("stageBg");
 				string sprite = bg == null ? null : ((UISprite)bg.GetComponent(typeof(UISprite))).spriteName;
+				Vector3 stage = bg == null ? Vector3.zero : bg.parent.localPosition;
+				if (bg != null && Math.Abs(stage.x - FacebookPlayer.X_OFFSET_AMT - marker.x) < 1 && Math.Abs(stage.y - marker.y) < 1) at = i.ToString();
 				if (sprite == run) continue;
 				if (run != null) sb.Append(' ').Append(from == i - 1 ? from.ToString() : from + "-" + (i - 1)).Append(':').Append(run);
 				run = sprite;
@@ -240,7 +244,7 @@ namespace Play
 			int clouds = 0;
 			for (int i = 1; i <= 20; i++)
 				if (((UISprite)GameObject.Find("map-Musk").transform.FindChild("muskCloud" + i).GetComponent(typeof(UISprite))).alpha > 0) clouds++;
-			return sb.Append("  clouds: " + clouds).AppendLine().ToString();
+			return sb.Append("  clouds: " + clouds + "  marker: " + at).AppendLine().ToString();
 		}
 
 		static void Visible(Transform t, string path, StringBuilder sb)

@@ -99,7 +99,7 @@ namespace Play
 			op.itemPrefab = Prefab(row);
 			GameObject local = Obj("LocalLeaderBoard", scores);
 			Obj("grid", local.transform, typeof(UIGrid));
-			local.AddComponent(typeof(LocalLeaderBoardPanel));
+			((LocalLeaderBoardPanel)local.AddComponent(typeof(LocalLeaderBoardPanel))).itemPrefab = op.itemPrefab;
 			Obj("MyHighScore-Label", scores, typeof(UILabel), typeof(MyHighScore));
 			Obj("MyNickName-Label", scores, typeof(UILabel), typeof(MyNickName));
 			Obj("MyRanks-Label", scores, typeof(UILabel), typeof(MyRanks));
@@ -129,6 +129,9 @@ namespace Play
 			mw.messageWindowPrefab = Window("MessageWindow", "Message-Label", typeof(MessageOKButton), typeof(MessageNOButton));
 			GameObject coins = Window("CoinStore", null);
 			PurchaseButtons(coins.transform);
+			UIButtonMessage close = (UIButtonMessage)Button("CloseButton", coins.transform, typeof(UIButtonMessage), "X").GetComponent(typeof(UIButtonMessage));
+			close.target = mw.gameObject;
+			close.functionName = "PurchaseClose";
 			mw.goldCornsPurchaseWindowPrefab = coins;
 			GameObject lifeStore = Window("LifeStore", null, typeof(PurchaseLifeClose), typeof(PurchaseCoinsButton));
 			GameObject ext = Obj("PURCHASE_EXT_LIFE", lifeStore.transform, typeof(UISprite));

@@ -140,6 +140,18 @@ public class UICheckbox : MonoBehaviour
 	}
 }
 
+/// <summary>A button with no script of its own: a click sends functionName to target (or to its own object), with the button as the argument.</summary>
+public class UIButtonMessage : MonoBehaviour
+{
+	public GameObject target;
+	public string functionName;
+
+	void OnClick()
+	{
+		if (enabled && !string.IsNullOrEmpty(functionName)) (target != null ? target : gameObject).SendMessage(functionName, gameObject);
+	}
+}
+
 /// <summary>Lays out the active children of its transform in a grid, one cell per child.</summary>
 public class UIGrid : MonoBehaviour
 {

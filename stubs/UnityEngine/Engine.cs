@@ -30,7 +30,7 @@ namespace UnityEngine
 		public static readonly List<Exception> Errors = new List<Exception>();
 		public static bool QuitRequested;
 
-		/// <summary>Clears the scene, time, input and queues, and reads the settings and PlayerPrefs again, as a new launch.</summary>
+		/// <summary>Clears the scene, time, input and queues, and reads the settings (hosts, screen) and PlayerPrefs again, as a new launch.</summary>
 		public static void Reset()
 		{
 			objects.Clear(); coroutines.Clear(); toDestroy.Clear(); later.Clear(); Said.Clear(); Errors.Clear(); reported.Clear();
@@ -38,7 +38,11 @@ namespace UnityEngine
 			running = false; QuitRequested = false;
 			Time.Reset();
 			Input.Clear();
+			Social.Reset();
 			Random.seed = 0;
+			// The device's screen, "640x1136" say; 640x960 by default.
+			string[] screen = (Environment.GetEnvironmentVariable("GAME_SCREEN") ?? "640x960").Split('x');
+			Screen.SetResolution(int.Parse(screen[0]), int.Parse(screen[1]), true);
 			hosts.Clear();
 			string map = Environment.GetEnvironmentVariable("GAME_HOSTS");
 			if (!string.IsNullOrEmpty(map))

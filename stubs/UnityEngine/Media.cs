@@ -180,9 +180,14 @@ namespace UnityEngine
 		public Hashtable headers { get { return new Hashtable { { "Content-Type", "application/x-www-form-urlencoded" } }; } }
 	}
 
-	/// <summary>Game Center is a sign-in service: a local player that signs in; the screens only say what they would show.</summary>
+	/// <summary>Game Center is a sign-in service: a local player that signs in; the screens only say what they would show.
+	/// Reported scores are kept, the best per leaderboard, until the next launch.</summary>
 	public static class Social
 	{
+		static readonly SortedDictionary<string, long> scores = new SortedDictionary<string, long>();
+
+		internal static void Reset() { scores.Clear(); }
+
 		sealed class LocalUser : SocialPlatforms.ILocalUser
 		{
 			public bool authenticated { get; private set; }
@@ -200,8 +205,22 @@ namespace UnityEngine
 			callback(true);
 		}
 
+		/// <summary>Keeps the better of the score and the one held, and answers on a later frame.</summary>
+		public static void ReportScore(long score, string board, Action<bool> callback)
+		{
+			long held;
+			if (!scores.TryGetValue(board, out held) || score > held) scores[board] = score;
+			Engine.Later(1, () => callback(true));
+		}
+
 		public static void ShowAchievementsUI() { Engine.Say("[game center] achievements shown"); }
-		public static void ShowLeaderboardUI() { Engine.Say("[game center] leaderboard shown"); }
+
+		public static void ShowLeaderboardUI()
+		{
+			List<string> held = new List<string>();
+			foreach (KeyValuePair<string, long> s in scores) held.Add(s.Key + " " + s.Value);
+			Engine.Say("[game center] leaderboard shown" + (held.Count == 0 ? "" : ": " + string.Join(", ", held)));
+		}
 	}
 
 	namespace SocialPlatforms

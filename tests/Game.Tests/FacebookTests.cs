@@ -1,6 +1,6 @@
 // Facebook friends, invites, app requests, Parse scores, the global board and Game Center, through the
 // scene: the account is data/account.json (Ann with friends Bob and Cid), the Parse stand-in starts
-// from data/parse.json (Bob's stage scores and two global scores). Run by hand: data/facebook.txt, data/apprequests.txt.
+// from data/parse.json (Bob's stage scores and three global scores). Run by hand: data/facebook.txt, data/apprequests.txt, data/scores.txt.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -251,24 +251,84 @@ namespace Game.Tests
 			// The seed holds a friend's stage scores in the same GameScore class: they are not global scores.
 			using (Game g = Launched(null))
 			{
-				Assert.Equal(3, HighScoreGlobal.GetInstance().MyRanks);
+				Assert.Equal(4, HighScoreGlobal.GetInstance().MyRanks);
 				g.Click("GlobalScoresButton");
 				string shown = g.Show();
 				Assert.Contains("TopScores/grid/ScoreRow(Clone)/Name-Label: \"Zed\"", shown);
 				Assert.Contains("TopScores/grid/ScoreRow(Clone)/Country-Label: \"France\"", shown);
 				Assert.Contains("TopScores/grid/ScoreRow(Clone)/Score-Label: \"5000\"", shown);
-				Assert.Equal(2, GameObject.Find("TopScores/grid").transform.childCount);
+				Assert.Equal(3, GameObject.Find("TopScores/grid").transform.childCount);
 				Assert.Empty(Engine.Errors);
 			}
 		}
 
+		/// <summary>The rows of a score grid: rank, name and score.</summary>
+		static string Scores(string grid)
+		{
+			Transform t = GameObject.Find(grid).transform;
+			List<string> rows = new List<string>();
+			for (int i = 0; i < t.childCount; i++)
+				rows.Add(Text(t.GetChild(i).FindChild("Rank-Label")) + " " + Text(t.GetChild(i).FindChild("Name-Label")) + " " + Text(t.GetChild(i).FindChild("Score-Label")));
+			return string.Join(", ", rows);
+		}
+
 		[Fact]
-		public void GameCenterButtonShowsTheLeaderboard()
+		public void AWonScoreIsPostedOnceAndListedAtItsRankWithTheMyLabels()
 		{
 			using (Game g = Launched(null))
 			{
+				// Stage 1 scores 95250, stage 2 less: the best is posted once.
+				Play.WinStages(g, 2);
+				g.Click("BackButton");
+				g.Click("GlobalScoresButton");
+				Assert.Equal("1 Ace 150000, 2 Anonymous 95250, 3 Zed 9000, 4 Yan 5000", Scores("TopScores/grid"));
+				string shown = g.Show();
+				Assert.Contains("MyHighScore-Label: \"95250\"", shown);
+				Assert.Contains("MyRanks-Label: \"2\"", shown);
+				Assert.Contains("MyNickName-Label: \"Anonymous\"", shown);
+				Assert.Single(Parse("GET", "?where={\"NickName\":\"Anonymous\"}")["results"].AsArray());
+			}
+		}
+
+		[Fact]
+		public void LocalScoresListEveryWinInOrderAndSurviveARelaunch()
+		{
+			using (Game g = Launched(null))
+			{
+				Play.WinStages(g, 2);
+				g.Click("BackButton");
+				g.Click("GlobalScoresButton");
+				g.Click("LocalScoresButton");
+				Assert.Equal("1 HIGH SCORE 95250, 2 HIGH SCORE 91450", Scores("LocalLeaderBoard/grid"));
+				Relaunch(g);
+				g.Click("GlobalScoresButton");
+				g.Click("LocalScoresButton");
+				Assert.Equal("1 HIGH SCORE 95250, 2 HIGH SCORE 91450", Scores("LocalLeaderBoard/grid"));
+			}
+		}
+
+		[Fact]
+		public void RefreshBringsInAScorePostedSinceLaunch()
+		{
+			using (Game g = Launched(null))
+			{
+				g.Click("GlobalScoresButton");
+				Parse("POST", "", "{\"NickName\":\"Max\",\"Score\":7000}");
+				g.Click("RefreshButton");
+				Assert.Equal("1 Ace 150000, 2 Zed 9000, 3 Max 7000, 4 Yan 5000", Scores("TopScores/grid"));
+				Assert.Contains("MyRanks-Label: \"5\"", g.Show());
+			}
+		}
+
+		[Fact]
+		public void GameCenterShowsTheReportedScore()
+		{
+			using (Game g = Launched(null))
+			{
+				Play.WinStages(g, 1);
+				g.Click("BackButton");
 				g.Click("GameCenterButton");
-				Assert.Contains("[game center] leaderboard shown", Engine.Said);
+				Assert.Contains("[game center] leaderboard shown: grp.TotemMasterHighScore 95250", Engine.Said);
 			}
 		}
 	}

@@ -283,5 +283,63 @@ namespace Game.Tests
 				Assert.True(score.position.y > y);
 			}
 		}
+
+		// Lines of three until the stage is lost.
+		static void LoseWithLinesOfThree(Game g)
+		{
+			for (int i = 0; i < 40 && !Play.FailShown(); i++)
+			{
+				List<int[]> line = Play.FindLine(g, 3, 3);
+				if (line == null) g.Host.Frames(200);
+				else g.Host.Drag(line);
+			}
+		}
+
+		[Fact]
+		public void TheCoinStoreFromPlayOnClosesAndLeavesTheFailWindowUsable()
+		{
+			using (Game g = new Game())
+			{
+				// Lines of three fall short of stage 3's target; two Play ons spend 140 of the 200 coins.
+				Play.Start(g, 3);
+				for (int i = 0; i < 2; i++)
+				{
+					LoseWithLinesOfThree(g);
+					g.Click("StageFailPlayOnButton");
+				}
+				LoseWithLinesOfThree(g);
+				g.Click("StageFailPlayOnButton");
+				Assert.Contains("windows: StageFailed(Clone), CoinStore(Clone)", g.Show());
+				g.Click("CoinStore(Clone)/CloseButton");
+				Assert.False(Window("CoinStore"));
+				Assert.True(Window("StageFailed"));
+				g.Click("StageFailReplayButton");
+				Assert.False(Window("StageFailed"));
+				Assert.Equal(15, Moves());
+				Assert.Equal(4, Lives());
+			}
+		}
+
+		[Fact]
+		public void WinningANewStageMovesTheMapMarkerThere()
+		{
+			using (Game g = new Game())
+			{
+				Play.WinStages(g, 1);
+				g.Click("BackButton");
+				Assert.Contains("marker: 1", g.Show());
+			}
+		}
+
+		[Fact]
+		public void AOneStarWinAfterThreeStarWinsShowsOneStar()
+		{
+			using (Game g = new Game())
+			{
+				// Stages 1 and 2 are won with three stars, stage 3 with one.
+				Play.WinStages(g, 3);
+				Assert.Single(g.Show().Split('\n'), l => l.Contains("StagePassPanel/") && l.TrimEnd().EndsWith("[star]"));
+			}
+		}
 	}
 }

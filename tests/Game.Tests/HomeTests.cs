@@ -180,23 +180,24 @@ namespace Game.Tests
 		[Fact]
 		public void TallScreensShowTheBannerUntilAdRemovalIsBought()
 		{
-			Screen.SetResolution(640, 1136, false);
+			Environment.SetEnvironmentVariable("GAME_SCREEN", "640x1136");
 			try
 			{
 				using (Game g = new Game())
 				{
 					Assert.Contains("[ad] banner shown", Engine.Said);
-					Paid(() =>
-					{
-						g.Click("BuyCoinsButton");
-						g.Click("CoinStore(Clone)/REMOVE_AD");
-					});
+					g.Click("BuyCoinsButton");
+					g.Click("CoinStore(Clone)/REMOVE_AD");
+					Assert.Contains("RESULT_USER_CANCELED", g.Show());
+					Assert.DoesNotContain("[ad] banner hidden", Engine.Said);
+					g.Click("WarningWindow(Clone)/MessageOKButton");
+					Paid(() => g.Click("CoinStore(Clone)/REMOVE_AD"));
 					Assert.Equal("[ad] banner hidden", Engine.Said.Last(s => s.Contains("banner")));
 					g.Restart();
 					Assert.DoesNotContain(Engine.Said, s => s.Contains("banner shown"));
 				}
 			}
-			finally { Screen.SetResolution(640, 960, false); }
+			finally { Environment.SetEnvironmentVariable("GAME_SCREEN", null); }
 			using (Game g = new Game())
 				Assert.DoesNotContain(Engine.Said, s => s.Contains("banner"));
 		}
@@ -215,6 +216,19 @@ namespace Game.Tests
 				LoseAndClose(g);
 				Assert.Equal(3, Lives);
 				Assert.DoesNotContain(Engine.Said, s => s.Contains("interstitial"));
+			}
+		}
+
+		[Fact]
+		public void TheShopsRemoveAdsButtonBuysAdRemoval()
+		{
+			using (Game g = new Game())
+			{
+				g.Click("ShopButton");
+				g.Click("RemoveAdButton");
+				Assert.Contains("[billing] purchase dialog for gq_disablead", Engine.Said);
+				Assert.Contains("Purchase failed! Try it later! RESULT_USER_CANCELED", g.Show());
+				Assert.False(IAPConnection.GetInstance().Purchasing);
 			}
 		}
 
@@ -241,6 +255,22 @@ namespace Game.Tests
 				Assert.Contains("SettingWindow(Clone)/MusicButton: [checkbox]", shown);
 				Assert.DoesNotContain("BGMCheckbox/Checkmark", shown);
 				Assert.Contains("MagicEffectCheckbox/Checkmark", shown);
+			}
+		}
+
+		[Fact]
+		public void MusicMutedByItsButtonIsHeardWhenItsCheckboxTurnsItOn()
+		{
+			using (Game g = new Game())
+			{
+				g.Click("OptionsButton");
+				g.Click("SettingWindow(Clone)/MusicButton");
+				g.Click("SettingWindow(Clone)/OptionsBackButton");
+				g.Click("OptionsButton");
+				g.Click("SettingWindow(Clone)/OptionsPanel/BGMCheckbox");
+				AudioSource music = (AudioSource)GameObject.Find("MusicManager").GetComponent(typeof(AudioSource));
+				Assert.True(music.isPlaying);
+				Assert.True(music.volume > 0);
 			}
 		}
 

@@ -1,6 +1,8 @@
 // Plays the board as a player would: finds a line of touching fruits of one kind and drags it.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 namespace Game.Tests
@@ -114,6 +116,16 @@ namespace Game.Tests
 					if (line != null) return line;
 				}
 			return FindLine(g, min) ?? FindLine(g, 3);
+		}
+
+		/// <summary>Wins stages 1 to count from the map as commands/stages-1-to-8.txt does, and stops on the last one's stage-passed view.</summary>
+		public static void WinStages(Game g, int count, [CallerFilePath] string here = "")
+		{
+			foreach (string line in File.ReadLines(Path.Combine(Path.GetDirectoryName(here), "commands", "stages-1-to-8.txt")))
+			{
+				if (line == "show" && --count == 0) return;
+				g.Host.Run(line);
+			}
 		}
 
 		public static bool FailShown() { return GameObject.Find("MessageWindow/StageFailed(Clone)") != null; }
