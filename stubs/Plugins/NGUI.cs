@@ -140,7 +140,7 @@ public class UICheckbox : MonoBehaviour
 	}
 }
 
-/// <summary>A button with no script of its own: a click sends functionName to target (or to its own object), with the button as the argument.</summary>
+/// <summary>A button with no script of its own: a click sends functionName to target, with the button as the argument.</summary>
 public class UIButtonMessage : MonoBehaviour
 {
 	public GameObject target;
@@ -148,7 +148,7 @@ public class UIButtonMessage : MonoBehaviour
 
 	void OnClick()
 	{
-		if (enabled && !string.IsNullOrEmpty(functionName)) (target != null ? target : gameObject).SendMessage(functionName, gameObject);
+		if (enabled && target != null && !string.IsNullOrEmpty(functionName)) target.SendMessage(functionName, gameObject);
 	}
 }
 
