@@ -53,10 +53,14 @@ public class SettingManager {
 	}
 
 	/// <summary>
-	/// MusicManager checks this flag before every effect, so nothing else has to change here.
+	/// MusicManager checks this flag before every effect. On, the effects play at the normal
+	/// volume, which the sound button may have left at 0.
 	/// </summary>
 	public void SetSEEnable(bool enable) {
 		Save(SE_ENABLE, enable);
+		if (enable) {
+			MusicManager.SetSoundVolume(36.0f);
+		}
 	}
 
 	public void SetMagicEffectEnable(bool enable) {

@@ -85,6 +85,11 @@ namespace UnityEngine
 			return null;
 		}
 
+		public Component[] GetComponents(Type type)
+		{
+			return components.FindAll(c => !c.destroyed && !c.pendingDestroy && type.IsInstanceOfType(c)).ToArray();
+		}
+
 		public Component AddComponent(Type type)
 		{
 			Component c = (Component)Activator.CreateInstance(type, true);

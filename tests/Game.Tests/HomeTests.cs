@@ -265,12 +265,17 @@ namespace Game.Tests
 			{
 				g.Click("OptionsButton");
 				g.Click("SettingWindow(Clone)/MusicButton");
+				g.Click("SettingWindow(Clone)/SoundButton");
 				g.Click("SettingWindow(Clone)/OptionsBackButton");
 				g.Click("OptionsButton");
 				g.Click("SettingWindow(Clone)/OptionsPanel/BGMCheckbox");
-				AudioSource music = (AudioSource)GameObject.Find("MusicManager").GetComponent(typeof(AudioSource));
+				g.Click("SettingWindow(Clone)/OptionsPanel/SECheckbox");
+				// The music's source comes first; the effect channels follow it.
+				Component[] sources = GameObject.Find("MusicManager").GetComponents(typeof(AudioSource));
+				AudioSource music = (AudioSource)sources[0];
 				Assert.True(music.isPlaying);
 				Assert.True(music.volume > 0);
+				Assert.True(((AudioSource)sources[1]).volume > 0);
 			}
 		}
 
