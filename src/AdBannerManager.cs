@@ -253,14 +253,14 @@ public class AdBannerManager : MonoBehaviour {
 	/// has a cached ad.
 	/// </summary>
 	public void ShowInterstitialAD() {
+		if ( UserManager.GetInstance().AdDisabled==true ) {
+			return;
+		}
+
 		Debug.Log (MY_AD_LOG + "  MMMMMMMMMMM  ShowInterstitialAD  enter  interstitialNextType=" + interstitialNextType);
 		Debug.Log (MY_AD_LOG + "  MMMMMMMMMMM  CB cache = " + Chartboost.CBBinding.hasCachedInterstitial("default"));
 		Debug.Log (MY_AD_LOG + "  MMMMMMMMMMM  Upsight cache = " + UpsightADS.GetInstance().ADSCached);
 		Debug.Log (MY_AD_LOG + "  MMMMMMMMMMM  Admob cache = " + interstitial.IsLoaded());
-
-		if ( UserManager.GetInstance().AdDisabled==true ) {
-			return;
-		}
 
 		// 先按类型循环一遍
 		int currentNextType = interstitialNextType;

@@ -73,9 +73,9 @@ public class LifeManager : MonoBehaviour {
 		// Seconds past the whole minute. For example, 125 s gives 2 min and 5 s, which shows as
 		// 57:55.
 		s = (int)(currentTime.Subtract(lastLifeTime).TotalSeconds) % LifeManager.LIFE_GROW_TIME_MINUTE;
-		m = LifeManager.LIFE_GROW_TIME_MINUTE - m - 1;
-		// Gives 60 when s is 0, so the display can read mm:60.
-		s = LifeManager.LIFE_GROW_TIME_MINUTE - s;
+		m = LifeManager.LIFE_GROW_TIME_MINUTE - m - (s > 0 ? 1 : 0);
+		// On a whole minute the seconds read 00, so 0 s shows as 60:00.
+		s = (LifeManager.LIFE_GROW_TIME_MINUTE - s) % LifeManager.LIFE_GROW_TIME_MINUTE;
 	}
 	
 	public String GetTimeSinceLastGame() {
@@ -87,7 +87,7 @@ public class LifeManager : MonoBehaviour {
 		int m = (int)(currentTime.Subtract(lastLifeTime).TotalMinutes);
 		int s = (int)(currentTime.Subtract(lastLifeTime).TotalSeconds) % LifeManager.LIFE_GROW_TIME_MINUTE;
 		
-		return (LifeManager.LIFE_GROW_TIME_MINUTE - m - 1).ToString("00") + ":"  +  (LifeManager.LIFE_GROW_TIME_MINUTE - s).ToString("00");
+		return (LifeManager.LIFE_GROW_TIME_MINUTE - m - (s > 0 ? 1 : 0)).ToString("00") + ":"  +  ((LifeManager.LIFE_GROW_TIME_MINUTE - s) % LifeManager.LIFE_GROW_TIME_MINUTE).ToString("00");
 	}
 	
 	public bool LifeFull {

@@ -81,7 +81,7 @@ public class UserManager {
 			return;
 		}
 		Debug.Log("User data parse record succeed.");
-		_name = System.Text.Encoding.Default.GetString(data, 0, NAME_LEN);
+		_name = System.Text.Encoding.Default.GetString(data, 0, NAME_LEN).TrimEnd('\0');
 		_highScore = BitConverter.ToInt32(data, NAME_LEN);
 		_stage = BitConverter.ToInt32(data, 10 + 4);
 		
@@ -97,7 +97,8 @@ public class UserManager {
 		byte[] data = new byte[RECORD_LEN];
 		
 		// Name: 0-9
-		BufferTool.CopyMemory(data, 0, System.Text.Encoding.Default.GetBytes(_name), 0, _name.Length);
+		byte[] name = System.Text.Encoding.Default.GetBytes(_name);
+		BufferTool.CopyMemory(data, 0, name, 0, Math.Min(name.Length, NAME_LEN));
 		// Score: 10-13
 		BufferTool.CopyMemory(data, NAME_LEN, BitConverter.GetBytes(_highScore), 0, 4);
 		// Stage: 14 - 17

@@ -70,7 +70,7 @@ namespace Game.Tests
 				string shown = g.Show();
 				Assert.Contains("view: 1 Home", shown);
 				Assert.Contains("Home/Lives-Label: \"4\"", shown);
-				Assert.Contains("Home/LifeTime-Label: \"59:", shown);
+				Assert.Matches("Home/LifeTime-Label: \"(60:00|59:[0-5][0-9])\"", shown);
 				Assert.Equal(4, PlayerPrefs.GetInt("LifeCountRecord"));
 			}
 		}
@@ -370,7 +370,7 @@ namespace Game.Tests
 			using (Game g = new Game())
 			{
 				UserManager u = UserManager.GetInstance();
-				u.SetUserName("Ann");
+				u.SetUserName("Zoë");
 				u.SetNewHighScore(1234);
 				u.Stage = 5;
 				u.AddCorns(50);
@@ -379,7 +379,7 @@ namespace Game.Tests
 				StageManager.SetStageScore(5, 999);
 				g.Restart();
 				u = UserManager.GetInstance();
-				Assert.Equal("Ann", u.GetUserName().TrimEnd('\0'));
+				Assert.Contains("Home/HighScore-Label: \"Zoë\"\n", g.Show());
 				Assert.Equal(1234, u.GetHighScore());
 				Assert.Contains("coins: 250  stage: 5", g.Show());
 				Assert.Contains(" 5:StageStar2 ", g.Show());
