@@ -54,6 +54,7 @@ public class AttackEffect : MonoBehaviour {
 			obj = Instantiate(attackEffectMetalPrefab) as GameObject;
 			break;
 		case 4:
+			obj = Instantiate(attackEffectWoodPrefab) as GameObject;
 			break;
 		case 5:
 			obj = Instantiate(attackEffectStonePrefab) as GameObject;
@@ -66,7 +67,7 @@ public class AttackEffect : MonoBehaviour {
 			break;
 		}
 		
-		// Types with no prefab (4, or any value outside 1-7) create no effect.
+		// A type outside 1-7 has no prefab and creates no effect.
 		if (obj == null) return;
 		
 		obj.transform.parent = UIManager.GetInstance().GetCamera().transform;

@@ -1083,7 +1083,7 @@ public class GameEngine : MonoBehaviour {
     {
         for (int i = StageManager.GetInstance().TargetRescueNum; i > 0; i--)
         {
-            int tmpIndex = UnityEngine.Random.Range(0, allCubes.Count - 1);
+            int tmpIndex = UnityEngine.Random.Range(0, allCubes.Count);
             GameObject tmpObj = allCubes.ToArray()[tmpIndex] as GameObject;
             GameCube tmpGC = tmpObj.GetComponent(typeof(GameCube)) as GameCube;
             tmpGC.TargetTrappedCredit = StageManager.GetInstance().RescueCredit;
@@ -2322,7 +2322,7 @@ public class GameEngine : MonoBehaviour {
 		
 		bool[] tmpFlag=new bool[row];
 		
-		for(int i=0;i<7;i++)
+		for(int i=0;i<row;i++)
 		{
 			tmpFlag[i]=false;
 		}
@@ -2348,7 +2348,7 @@ public class GameEngine : MonoBehaviour {
 		if(gotme!=null)
 		{
 			int j=0;
-			for(;j<7;j++)
+			for(;j<row;j++)
 			{
 				if(!tmpFlag[j])
 				{
@@ -2814,7 +2814,6 @@ public class GameEngine : MonoBehaviour {
 	{
 		if (_backupDragSwipDirection > 0)
 		{
-			_backupDragSwipDirection = 0;
             if(_backupDragSwipDirection!=1)
             {
                 if (_data[lastX, lastY] == -1)
@@ -2823,6 +2822,7 @@ public class GameEngine : MonoBehaviour {
                 }
                 FallOneLevel(lastX, lastY);
             }
+			_backupDragSwipDirection = 0;
 		}
     }
 

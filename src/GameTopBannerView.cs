@@ -134,8 +134,8 @@ public class GameTopBannerView : MonoBehaviour {
 		_scoreSLider.fillAmount = 0;
 		_scoreFill.fillAmount = 0;
 		_stageScoreLabel.text = StageManager.GetInstance().TargetScore.ToString();
-		// Puts the slider at half its width, the position UpdateStars computes for a fill of zero.
-		_scoreSLider.transform.localPosition = new Vector3(_scoreSLider.transform.localScale.x/2, 
+		// Puts the slider at minus half its width, the position UpdateStars computes for a fill of zero.
+		_scoreSLider.transform.localPosition = new Vector3(-_scoreSLider.transform.localScale.x/2, 
 																	_scoreSLider.transform.localPosition.y, _scoreSLider.transform.localPosition.z);
 																	
 		iTween.MoveTo(this.gameObject, iTween.Hash("position", 

@@ -14,7 +14,7 @@ public class GameView : MonoBehaviour {
 
 	UIPanel _gameOverPanel	=	null;
 	
-	UIPanel _newScorePanel	=	null;
+	public UIPanel _newScorePanel;
 		
 	public UIPanel _nextStagePanel;
 	
@@ -46,6 +46,7 @@ public class GameView : MonoBehaviour {
 		_timeupPanelOrigPosition	=	_timeupPanel.transform.localPosition;
 		
 		_pausePanel	=	transform.FindChild("Pause-Panel").GetComponent(typeof(UIPanel)) as UIPanel;
+		_gameOverPanel	=	_gameoverPanel;
 
 		_scoreLabel = GameObject.Find("GameScore-Label").GetComponent(typeof(UILabel)) as UILabel;
 		_scoreScript = _scoreLabel.GetComponent(typeof(NumberLabel)) as NumberLabel;

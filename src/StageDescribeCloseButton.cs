@@ -16,7 +16,6 @@ public class StageDescribeCloseButton : MonoBehaviour {
 
 	void OnClick(){
 		MusicManager.GetInstance().PlayButtonClickSound();
-		MusicManager.GetInstance().PlayButtonClickSound();
 		UIManager.GetInstance().ShowView(1);
 	}
 }

@@ -18,6 +18,7 @@ public class StagePassPanel : MonoBehaviour
     public UISprite _newRecordSprite;
 
     private int starIndex;
+    private bool newRecord;
 
     // Use this for initialization
     void Start()
@@ -41,7 +42,8 @@ public class StagePassPanel : MonoBehaviour
         _star3.spriteName = "starOff";
 
         // The score must be saved before the best is read back, so the best label already includes
-        // this run.
+        // this run. Only a score above the old best is a new record.
+        newRecord = GameView.GetInstance().Score > StageManager.StageScore(UserManager.GetInstance().Stage);
         StageManager.SetStageScore(UserManager.GetInstance().Stage, GameView.GetInstance().Score);
         _highScoreLabel.text = StageManager.StageScore(UserManager.GetInstance().Stage).ToString();
         _newRecordSprite.alpha = 0.0f;
@@ -52,7 +54,7 @@ public class StagePassPanel : MonoBehaviour
     public void PanelLoaded()
     {
         //新纪录
-        if ( GameView.GetInstance().Score == StageManager.StageScore(UserManager.GetInstance().Stage) )
+        if ( newRecord )
         {
             _newRecordSprite.alpha = 1.0f;
         }

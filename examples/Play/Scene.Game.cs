@@ -88,6 +88,7 @@ namespace Play
 			game._nextStagePanel = Get<UIPanel>(next);
 			game._completeLevelPanel = Get<UIPanel>(complete);
 			game._gameoverPanel = Get<UIPanel>(over);
+			game._newScorePanel = Get<UIPanel>(Obj("NewScore-Panel", gv.transform, typeof(UIPanel)));
 			Obj("GameScore-Label", view, typeof(UILabel), typeof(NumberLabel));
 			Obj("Stage-Label", view, typeof(UILabel), typeof(GameViewStageLabel));
 			Obj("Target-Label", view, typeof(UILabel), typeof(GameViewTargetScoreLabel));

@@ -268,8 +268,9 @@ namespace Game.Tests
 			using (Game g = new Game())
 			{
 				Play.Start(g, 1);
-				Play.Line(g, 4, 4);
 				GameTopBannerView banner = GameTopBannerView.GetInstance();
+				Assert.Equal(-banner._scoreSLider.transform.localScale.x / 2, banner._scoreSLider.transform.localPosition.x);
+				Play.Line(g, 4, 4);
 				Assert.True(banner._star1.fillAmount > 0 && banner._star1.fillAmount < 1);
 				Assert.True(banner._scoreFill.fillAmount > 0);
 				string shown = g.Show();
