@@ -69,9 +69,10 @@ public class FacebookLeaderboardPannel : MonoBehaviour
 		else
 		{
 			inviteRewardButtonScript.SetEnable(false);
-			int h = 23-(int)now.Subtract(_lastInviteTime).TotalHours%24;
-			int m = 59-(int)now.Subtract(_lastInviteTime).TotalMinutes%60;
-			int s = 60-(int)now.Subtract(_lastInviteTime).TotalSeconds%60;
+			int left = (int)(24*60*60-now.Subtract(_lastInviteTime).TotalSeconds);
+			int h = left/3600;
+			int m = left/60%60;
+			int s = left%60;
 			inviteRewardButtonLabel.text = h.ToString("00")+":"+m.ToString("00")+":"+s.ToString("00");
 		}
 		
@@ -317,7 +318,7 @@ public class FacebookLeaderboardPannel : MonoBehaviour
 				
 				MessageWindow.GetInstance().ShowFriendAppRequest(fa["id"].ToString(), fa["name"].ToString(), fa["name"].ToString()+" gives you a life! "+dict["message"].ToString(),2);
 				
-				RemoveRequestId(dict["id"].ToString());
+				RemoveRequestId(fa["id"].ToString());
 			
 				
 				// Receiving a confirmed gift adds exactly one life for each request handled.
@@ -332,7 +333,7 @@ public class FacebookLeaderboardPannel : MonoBehaviour
 			else if(dict.ContainsKey("data") && 
 				(dict["data"] as string).StartsWith("FriendInviteRequest"))
 			{
-				RemoveRequestId(dict["id"].ToString());
+				RemoveRequestId((dict["from"] as Dictionary<string,object>)["id"].ToString());
 				
 				//remove request
 				
@@ -366,7 +367,7 @@ public class FacebookLeaderboardPannel : MonoBehaviour
 	{
 		for(int i=0; i<urlRequestIds.Length;i++)
 		{
-			if(urlRequestIds[i].Equals(ffid))
+			if(ffid.Equals(urlRequestIds[i]))
 				return true;
 		}
 		
@@ -380,7 +381,7 @@ public class FacebookLeaderboardPannel : MonoBehaviour
 	{
 		for(int i=0; i<urlRequestIds.Length;i++)
 		{
-			if(urlRequestIds[i].Equals(ffid))
+			if(ffid.Equals(urlRequestIds[i]))
 			{	
 				urlRequestIds[i] = string.Empty;
 			}
@@ -649,7 +650,7 @@ public class FacebookLeaderboardPannel : MonoBehaviour
 		if(!FB.IsLoggedIn)
 			return;
 		
-		FB.API("/me?fields=id,first_name,friends.limit("+FRIENDS_LIMIT+").fields(first_name,id)", Facebook.HttpMethod.GET, APICallback);
+		FB.API("/me?fields=id,first_name,friends.limit("+FRIENDS_LIMIT+").fields(first_name,id)", Facebook.HttpMethod.GET, GetFriendsListCallback);
 	}
 	
 	void GetFriendsListCallback(FBResult result)

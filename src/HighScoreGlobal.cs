@@ -243,6 +243,8 @@ public class HighScoreGlobal : MonoBehaviour {
 		Debug.Log("!!!!!!!! NewScoreAndInfoHandler enter"); 
 		Debug.Log("!!!!!!!! NewScoreAndInfoHandler Text=" + response.Text); 
 		Dictionary<string,object> dict = Json.Deserialize( response.Text ) as Dictionary<string,object>;
+		if( dict == null || !dict.ContainsKey("objectId") )
+			return;
 		Debug.Log("!!!!!!!! NewScoreAndInfoHandler id="  + dict["objectId"]); 
 		SetID(dict["objectId"].ToString()); 
 

@@ -70,6 +70,7 @@ public class ParseConnection : MonoBehaviour
 		PlayerPrefs.SetString(PARSE_LAST_UPDATE_DATETIME_RECORD, _lastUpdateTime.ToString());
 		_lastRetrieveTime = new System.DateTime(2000, 1, 1, 1, 1, 1);
 		PlayerPrefs.SetString(PARSE_LAST_RETRIEVE_DATETIME_RECORD, _lastRetrieveTime.ToString());
+		_parseObjectId = string.Empty;
 		PlayerPrefs.SetString(PARSE_OBJECT_ID_RECORD, string.Empty);
 		PlayerPrefs.Save();
 	}

@@ -90,7 +90,7 @@ public class UserProfileImageManager : MonoBehaviour
 		WWW www = new WWW(url);
 		yield return www;
 		Debug.Log("RequestProfileEx  www error == " + www.error);
-		if(www.texture != null)
+		if(www.error == null)
 		{
 			SaveProfile(fid, www.texture);
 			FacebookLeaderboardPannel.GetInstance().NotifyFriendsProfileLoaded();

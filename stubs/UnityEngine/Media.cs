@@ -161,13 +161,13 @@ namespace UnityEngine
 		public byte[] bytes { get { return data ?? new byte[0]; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
-		/// <summary>Null when nothing was downloaded or the data is not a picture.</summary>
+		/// <summary>Never null, as in Unity: a blank 8x8 picture when nothing was downloaded or the data is not a picture.</summary>
 		public Texture2D texture
 		{
 			get
 			{
 				Texture2D t = new Texture2D(2, 2);
-				return error == null && t.LoadImage(data) ? t : null;
+				return error == null && t.LoadImage(data) ? t : new Texture2D(8, 8);
 			}
 		}
 	}

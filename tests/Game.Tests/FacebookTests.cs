@@ -93,7 +93,7 @@ namespace Game.Tests
 				Assert.Contains("coins: 270", g.Show());
 				Assert.True(Shown(Panel.facebookStageLeaderboardObj));
 				Assert.Equal("Bob stage 2, me stage 0, Cid", Rows(Panel.facebookStageLeaderboardUIGrid));
-				// graph.facebook.com cannot be reached: every row keeps the default picture.
+				// graph.facebook.com cannot be reached: no picture is saved and every row keeps the default one.
 				UITexture icon = (UITexture)Panel.facebookStageLeaderboardUIGrid.transform.GetChild(0).FindChild("iconObj/friendIcon").GetComponent(typeof(UITexture));
 				Assert.Equal("defaultProfile", icon.material.name);
 				Assert.Equal(0, (int)MyRow()["level1"]);
@@ -212,7 +212,7 @@ namespace Game.Tests
 				using (Game g = Launched(Account))
 				{
 					Assert.Equal("URI=" + Launch, Warning());
-					// The invite Cid sent is dropped without a window; Bob's request for a life comes next.
+					// The invite Cid sent is dropped without a window, and so is one without a sender; Bob's request for a life comes next.
 					g.Click("FacebookLoginButton");
 					string shown = g.Show();
 					Assert.Contains("FriendRequest(Clone)/FriendName-Label: \"Bob\"", shown);
