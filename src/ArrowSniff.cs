@@ -54,9 +54,9 @@ public class ArrowSniff : MonoBehaviour {
 	/// <summary>
 	/// Turning the pulse off resets alpha to 0.6.
 	/// </summary>
-	public void Sniff(bool f){
-		sniff = f;
-		if(!f){
+	public void Sniff(bool on){
+		sniff = on;
+		if(!on){
 			_sprite.alpha = alphaLevel;
 		}
 	}

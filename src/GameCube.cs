@@ -95,7 +95,7 @@ public class GameCube : MonoBehaviour {
     private int sniffStageJumpScaleTimes = 1;
 
     private bool sniffDragSwipLeft = true;
-    private bool sniffDragSwipMagicFlag = true;
+    private bool sniffDragSwipeBounceLeft = true;
     private bool sniffDragSwipeDirection = true;
     private float sniffDragSwipeWScaleAmt = 1.0f;
     private const float sniffDragSwipeScaleStep = 0.03f;
@@ -618,7 +618,7 @@ public class GameCube : MonoBehaviour {
         sniffDragSwipeWScaleAmt = 1.0f;
         sniffDragSwipeScaleTimes = 1;
 
-        sniffDragSwipMagicFlag = dLeft;
+        sniffDragSwipeBounceLeft = dLeft;
     }
 
     public void SniffStageJump(){
@@ -918,7 +918,7 @@ public class GameCube : MonoBehaviour {
                 // Each frame turns the tile 2 degrees, one way while w grows and the other way
                 // while it shrinks, so the wobble adds up across the phases and is only undone by
                 // StopSniff.
-                gameObject.transform.Rotate(new Vector3(0, 0, 1), sniffDragSwipMagicFlag ? 2f : -2f);
+                gameObject.transform.Rotate(new Vector3(0, 0, 1), sniffDragSwipeBounceLeft ? 2f : -2f);
 
             }
             else
@@ -950,7 +950,7 @@ public class GameCube : MonoBehaviour {
                         break;
                 }
 
-                gameObject.transform.Rotate(new Vector3(0, 0, 1), sniffDragSwipMagicFlag ? -2f : 2f);
+                gameObject.transform.Rotate(new Vector3(0, 0, 1), sniffDragSwipeBounceLeft ? -2f : 2f);
             }
             gameObject.transform.localScale = new Vector3(_sniffOriScale.x * sniffDragSwipeWScaleAmt, _sniffOriScale.y * (2 - sniffDragSwipeWScaleAmt), _sniffOriScale.z);
             float hei = (backgroundHeight) * (1 - sniffDragSwipeWScaleAmt);
@@ -1002,7 +1002,7 @@ public class GameCube : MonoBehaviour {
 			gameObject.transform.localRotation = _sniffOriRotate;
             gameObject.transform.localScale = new Vector3(1,1,1);
 		}
-        _sniff = 0;
+        _sniff = SNIFF_TYPE_NONE;
     }
 
 	void OnClick( ){
@@ -1154,7 +1154,7 @@ public class GameCube : MonoBehaviour {
     public void DiamondGather()
     {
         Debug.Log("GameCube  DiamondGather   enter");
-        if (_type != 100)
+        if (_type != (int)MapData.BLOCK_DIAMOND)
         {
             Debug.Log("GameCube  DiamondGather   type is not 100: type=" + _type);
             return;
@@ -1231,7 +1231,7 @@ public class GameCube : MonoBehaviour {
     private void InvokeCubeAttack()
     {
         GameObject gatherBullet = null;
-        if (StageManager.GetInstance().StageMode != 3)
+        if (StageManager.GetInstance().StageMode != StageManager.STAGE_MODE_GATHER)
         {
             return;
         }
@@ -1371,14 +1371,14 @@ public class GameCube : MonoBehaviour {
 
     public void SetCubeType(int type , bool selected = false)
     {
-        if (_type == 100)
+        if (_type == (int)MapData.BLOCK_DIAMOND)
         {
             Debug.Log("-----GameCube  SetCubeType  Type = " + type);
         }         
         _type = type;
         GameObject backgroudObject = gameObject.transform.FindChild("Background").gameObject;
-        UIImageButton button = (UIImageButton)(gameObject.GetComponent(typeof(UIImageButton)) as UIImageButton);
-        UISprite sprite = (UISprite)(backgroudObject.GetComponent(typeof(UISprite)) as UISprite);
+        UIImageButton button = gameObject.GetComponent(typeof(UIImageButton)) as UIImageButton;
+        UISprite sprite = backgroudObject.GetComponent(typeof(UISprite)) as UISprite;
         
         switch (_type)
         {
@@ -1496,7 +1496,7 @@ public class GameCube : MonoBehaviour {
 
                 sprite.spriteName = "Jewel8";
                 break;
-            case 100:
+            case (int)MapData.BLOCK_DIAMOND:
                 button.normalSprite = "CubeDiamond";
                 button.hoverSprite = "CubeDiamond";
                 button.pressedSprite = "CubeDiamond";
@@ -1521,11 +1521,11 @@ public class GameCube : MonoBehaviour {
             backgroundObject.transform.localPosition = new Vector3(0, 0, 0);
 			backgroundObject.transform.localScale = new Vector3(GameEngine.GetInstance().tileWidth, GameEngine.GetInstance().tileHeight, 1);
             backgroundObject.name = "Chain";
-            chainSprite = (UISprite)(backgroundObject.GetComponent(typeof(UISprite)) as UISprite);
+            chainSprite = backgroundObject.GetComponent(typeof(UISprite)) as UISprite;
         }
         else
         {
-            chainSprite = (UISprite)(gameObject.transform.FindChild("Chain").GetComponent(typeof(UISprite)) as UISprite);
+            chainSprite = gameObject.transform.FindChild("Chain").GetComponent(typeof(UISprite)) as UISprite;
         }
 
         chainSprite.spriteName = "Chain1";
@@ -1541,11 +1541,11 @@ public class GameCube : MonoBehaviour {
             backgroundObject.transform.localPosition = new Vector3(0, 0, 0);
 			backgroundObject.transform.localScale = new Vector3(GameEngine.GetInstance().tileWidth, GameEngine.GetInstance().tileHeight, 1);
             backgroundObject.name = "Chain";
-            chainSprite = (UISprite)(backgroundObject.GetComponent(typeof(UISprite)) as UISprite);
+            chainSprite = backgroundObject.GetComponent(typeof(UISprite)) as UISprite;
         }
         else
         {
-            chainSprite = (UISprite)(gameObject.transform.FindChild("Chain").GetComponent(typeof(UISprite)) as UISprite);
+            chainSprite = gameObject.transform.FindChild("Chain").GetComponent(typeof(UISprite)) as UISprite;
         }
 
         chainSprite.spriteName = "Chain2";
@@ -1557,19 +1557,19 @@ public class GameCube : MonoBehaviour {
             return;
         }
 
-        GameObject backgroudObject = gameObject.transform.FindChild("Chain").gameObject;
+        GameObject chainObject = gameObject.transform.FindChild("Chain").gameObject;
 
         // Destroy is deferred to the end of the frame, so IsChained calls later in the same frame
         // still find the child.
-        Destroy(backgroudObject);
+        Destroy(chainObject);
     }
     public bool IsChain1() {
         if (gameObject.transform.FindChild("Chain") == null)
         {
             return false;
         }
-        GameObject backgroudObject = gameObject.transform.FindChild("Chain").gameObject;
-        UISprite sprite = (UISprite)(backgroudObject.GetComponent(typeof(UISprite)) as UISprite);
+        GameObject chainObject = gameObject.transform.FindChild("Chain").gameObject;
+        UISprite sprite = chainObject.GetComponent(typeof(UISprite)) as UISprite;
 
         // Chain state is read from the sprite name on the "Chain" child. A chain child with any
         // other name counts as unchained.
@@ -1590,8 +1590,8 @@ public class GameCube : MonoBehaviour {
         {
             return false;
         }
-        GameObject backgroudObject = gameObject.transform.FindChild("Chain").gameObject;
-        UISprite sprite = (UISprite)(backgroudObject.GetComponent(typeof(UISprite)) as UISprite);
+        GameObject chainObject = gameObject.transform.FindChild("Chain").gameObject;
+        UISprite sprite = chainObject.GetComponent(typeof(UISprite)) as UISprite;
 
         if (sprite.spriteName.Equals("Chain1"))
         {
@@ -1611,8 +1611,8 @@ public class GameCube : MonoBehaviour {
         {
             return false;
         }
-        GameObject backgroudObject = gameObject.transform.FindChild("Chain").gameObject;
-        UISprite sprite = (UISprite)(backgroudObject.GetComponent(typeof(UISprite)) as UISprite);
+        GameObject chainObject = gameObject.transform.FindChild("Chain").gameObject;
+        UISprite sprite = chainObject.GetComponent(typeof(UISprite)) as UISprite;
 
         if (sprite.spriteName.Equals("Chain1"))
         {

@@ -422,7 +422,7 @@ public class GameEngine : MonoBehaviour {
                         GameCube tmpGC = _cubeData[tmpX, tmpY].GetComponent(typeof(GameCube)) as GameCube;
                         if (tmpGC.Selected)
                         {
-                            tmpGC.FruitScore = (GAME_CLEAR_FRAME_COUNTS + destroyingCubeNum / 2 * 50);
+                            tmpGC.FruitScore = 200 + destroyingCubeNum / 2 * 50;
                             destroyingCubeNum++;
                             tmpGC.DestroyMe();
                         }
@@ -570,10 +570,9 @@ public class GameEngine : MonoBehaviour {
 
         if (_gamePlaying && !_gamePause && !_timeBonus && !_pendingGameVictory)
         {
-            DateTime tmpChecker = DateTime.Now;
-            double tmpMsLeft = tmpChecker.Subtract(_gameStartTime).TotalMilliseconds;
+            double tmpMsElapsed = DateTime.Now.Subtract(_gameStartTime).TotalMilliseconds;
 
-            GameClock.GetInstance().UpdateTime(tmpMsLeft,timeLimit);
+            GameClock.GetInstance().UpdateTime(tmpMsElapsed,timeLimit);
         }
 
 		if(InState(GAME_STATE_INIT)){
@@ -587,11 +586,11 @@ public class GameEngine : MonoBehaviour {
 				else
 				{
 					int tmpType = GenerateRandomType(_gameInitIndexX, _gameInitIndexY);
-					if (StageManager.GetInstance().StageMode == 4 && _gameInitIndexX == StageManager.GetInstance().GetToppestRow()
-						&& _gameInitIndexY == _nextDiamondPos && tmpType != 100)
+					if (StageManager.GetInstance().StageMode == StageManager.STAGE_MODE_DIAMOND && _gameInitIndexX == StageManager.GetInstance().GetToppestRow()
+						&& _gameInitIndexY == _nextDiamondPos && tmpType != (int)MapData.BLOCK_DIAMOND)
 					{
 						Debug.Log("===== Generate a diamond!");
-						tmpType = 100;
+						tmpType = (int)MapData.BLOCK_DIAMOND;
 						_currentDiamondNum++;
 					}
 
@@ -956,7 +955,7 @@ public class GameEngine : MonoBehaviour {
         }
     }
 
-    public void CoverCube(int xCo, int yCo)
+    public void UnCoverCube(int xCo, int yCo)
     {
         foreach (GameObject tmpObj in allCubes)
         {
@@ -1009,10 +1008,9 @@ public class GameEngine : MonoBehaviour {
         _pendingGameVictory = true;
         _gamePendingV = true;
 
-        DateTime tmpChecker = DateTime.Now;
-        double tmpMsLeft = tmpChecker.Subtract(_gameStartTime).TotalMilliseconds;
+        double tmpMsElapsed = DateTime.Now.Subtract(_gameStartTime).TotalMilliseconds;
 
-        _timeBonusValue = timeLimit - (int)(tmpMsLeft / 1000);
+        _timeBonusValue = timeLimit - (int)(tmpMsElapsed / 1000);
     }
 
     public void GameReinit()
@@ -1062,17 +1060,17 @@ public class GameEngine : MonoBehaviour {
         }
     }
 
-    public int GetGatherType(int ii)
+    public int GetGatherType(int index)
     {
-        if (ii == 1)
+        if (index == 1)
         {
             return gatherType1;
         }
-        if (ii == 2)
+        if (index == 2)
         {
             return gatherType2;
         }
-        if (ii == 3)
+        if (index == 3)
         {
             return gatherType3;
         }
@@ -1120,11 +1118,11 @@ public class GameEngine : MonoBehaviour {
         _gamePlaying = true;
         _gamePendingV = false;
         StageManager.GetInstance().ReInitStageData(GameView.GetInstance().Stage);
-        if (StageManager.GetInstance().StageMode == 3)
+        if (StageManager.GetInstance().StageMode == StageManager.STAGE_MODE_GATHER)
         {
             GenerateGatherType();
         }
-        if (StageManager.GetInstance().StageMode == 4)
+        if (StageManager.GetInstance().StageMode == StageManager.STAGE_MODE_DIAMOND)
         {
             GenerateDiamondPos();
         }
@@ -1213,18 +1211,18 @@ public class GameEngine : MonoBehaviour {
 	{
 		int tmpType=UnityEngine.Random.Range(1,_cubeTypeCount+1);
 
-		if(!InState(GAME_STATE_INIT) && xCo==StageManager.GetInstance().GetToppestRow() && StageManager.GetInstance().StageMode==4)
+		if(!InState(GAME_STATE_INIT) && xCo==StageManager.GetInstance().GetToppestRow() && StageManager.GetInstance().StageMode==StageManager.STAGE_MODE_DIAMOND)
 		{
 			Debug.Log("GenerateRandomType  diamond game mode  enter  _currentDiamondNum=" + _currentDiamondNum);
 			if (_currentDiamondNum < 1)
 			{
-                tmpType = 100;
+                tmpType = (int)MapData.BLOCK_DIAMOND;
 				_currentDiamondNum++;
 			}else if(_currentDiamondNum==1)
 			{
 				if(UnityEngine.Random.Range(0,20)==1)
 				{
-					tmpType=100;
+					tmpType=(int)MapData.BLOCK_DIAMOND;
 					_currentDiamondNum++;
 				}
 			}
@@ -1269,9 +1267,8 @@ public class GameEngine : MonoBehaviour {
 	public void AddTime(float second)
 	{
 		int tmpSeconds;
-		DateTime tmpChecker=DateTime.Now;
-		double tmpMsLeft=tmpChecker.Subtract(_gameStartTime).TotalMilliseconds;
-		tmpSeconds=(int)(tmpMsLeft/1000);
+		double tmpMsElapsed=DateTime.Now.Subtract(_gameStartTime).TotalMilliseconds;
+		tmpSeconds=(int)(tmpMsElapsed/1000);
 		if(second>tmpSeconds)
 		{
 			second=tmpSeconds;
@@ -1298,7 +1295,7 @@ public class GameEngine : MonoBehaviour {
     public void DestroyByBomb(int targetT)
     {
         bombPressed = false;
-        int totalScore = 0;
+        int destroyedNum = 0;
 
         GameCube lastGC = null;
 
@@ -1308,14 +1305,14 @@ public class GameEngine : MonoBehaviour {
             if (tmpGC.GetCubeType() == targetT)
             {
                 tmpGC.DestroyMe();
-                totalScore++;
+                destroyedNum++;
                 lastGC = tmpGC;
             }
         }
 
-        GameView.GetInstance().AddScore(totalScore * totalScore * scoreFactor * 10);
+        GameView.GetInstance().AddScore(destroyedNum * destroyedNum * scoreFactor * 10);
         Vector3 tmpCP = GetCubePosition(lastGC.GetCOX(), lastGC.GetCOY());
-        FloatingTextManager.GetInstance().DisplayTextAt(transform, tmpCP.x, tmpCP.y, (totalScore * totalScore * scoreFactor * 10).ToString(), 2.0f, 0.5f);
+        FloatingTextManager.GetInstance().DisplayTextAt(transform, tmpCP.x, tmpCP.y, (destroyedNum * destroyedNum * scoreFactor * 10).ToString(), 2.0f, 0.5f);
     }
 
 	public void NotifyDragStarted(int xCo,int yCo,GameObject cube)
@@ -2197,27 +2194,27 @@ public class GameEngine : MonoBehaviour {
 				}
 
 				if(i==0){
-					GameObject leftBoarder=Instantiate(cubeBackgroundPrefab) as GameObject;
-					leftBoarder.transform.parent=_backgroundPanel.transform;
-					leftBoarder.transform.localScale=new Vector3(tileWidth,10,1);
-					leftBoarder.transform.localPosition=new Vector3((j+1)*tileWidth,0,1);
-					leftBoarder.name="bottomBoarder";
+					GameObject bottomBoarder=Instantiate(cubeBackgroundPrefab) as GameObject;
+					bottomBoarder.transform.parent=_backgroundPanel.transform;
+					bottomBoarder.transform.localScale=new Vector3(tileWidth,10,1);
+					bottomBoarder.transform.localPosition=new Vector3((j+1)*tileWidth,0,1);
+					bottomBoarder.name="bottomBoarder";
 					
-					leftBoarder.transform.Rotate(new Vector3(0,0,1),180);
+					bottomBoarder.transform.Rotate(new Vector3(0,0,1),180);
 					
-					tmpSprite=leftBoarder.GetComponent(typeof(UISprite)) as UISprite;
+					tmpSprite=bottomBoarder.GetComponent(typeof(UISprite)) as UISprite;
 					tmpSprite.spriteName="FruitBgBoarder";
 				}
 				
 				if(j==0){
-					GameObject bottomBoarder=Instantiate(cubeBackgroundPrefab) as GameObject;
-					bottomBoarder.transform.parent=_backgroundPanel.transform;
-					bottomBoarder.transform.localScale=new Vector3(tileWidth,10,1);
-					bottomBoarder.transform.localPosition=new Vector3(0,i*tileHeight,1);
-					bottomBoarder.name="leftBoarder";
-					bottomBoarder.transform.Rotate(new Vector3(0,0,1),90);
+					GameObject leftBoarder=Instantiate(cubeBackgroundPrefab) as GameObject;
+					leftBoarder.transform.parent=_backgroundPanel.transform;
+					leftBoarder.transform.localScale=new Vector3(tileWidth,10,1);
+					leftBoarder.transform.localPosition=new Vector3(0,i*tileHeight,1);
+					leftBoarder.name="leftBoarder";
+					leftBoarder.transform.Rotate(new Vector3(0,0,1),90);
 					
-					tmpSprite=bottomBoarder.GetComponent(typeof(UISprite)) as UISprite;
+					tmpSprite=leftBoarder.GetComponent(typeof(UISprite)) as UISprite;
 					tmpSprite.spriteName="FruitBgBoarder";
 				}
 				
@@ -2318,7 +2315,7 @@ public class GameEngine : MonoBehaviour {
 	{
 		GameCube tmpGC;
 
-		GameObject gotme=null;
+		GameObject tmpDuplicate=null;
 		
 		bool[] tmpFlag=new bool[row];
 		
@@ -2334,7 +2331,7 @@ public class GameEngine : MonoBehaviour {
 			{
 				if(tmpFlag[tmpGC.GetCOX()])
 				{
-					gotme=tmpObj;
+					tmpDuplicate=tmpObj;
 				}
 				else
 				{
@@ -2345,7 +2342,7 @@ public class GameEngine : MonoBehaviour {
 			}
 		}
 		
-		if(gotme!=null)
+		if(tmpDuplicate!=null)
 		{
 			int j=0;
 			for(;j<row;j++)
@@ -2355,7 +2352,7 @@ public class GameEngine : MonoBehaviour {
 					break;
 				}
 			}
-			tmpGC=gotme.GetComponent(typeof(GameCube)) as GameCube;
+			tmpGC=tmpDuplicate.GetComponent(typeof(GameCube)) as GameCube;
 			tmpGC.SetGameCoordinate(j,col);
 			tmpGC.StartMove();
 		}
@@ -2451,7 +2448,7 @@ public class GameEngine : MonoBehaviour {
 			return;
 		}
 
-        if (type == 100)
+        if (type == (int)MapData.BLOCK_DIAMOND)
         {
             bool haveWall = true;
             for (int i = 0; i < xCo; i++)
@@ -2814,9 +2811,9 @@ public class GameEngine : MonoBehaviour {
 	{
 		if (_backupDragSwipDirection > 0)
 		{
-            if(_backupDragSwipDirection!=1)
+            if(_backupDragSwipDirection!=GameCube.TOUCH_DIRECTION_UP)
             {
-                if (_data[lastX, lastY] == -1)
+                if (_data[lastX, lastY] == GAME_CUBE_DESTROYING)
                 {
                     _data[lastX, lastY] = 0;
                 }
@@ -2861,16 +2858,16 @@ public class GameEngine : MonoBehaviour {
 
 		switch(direction)
 		{
-		case 3:
+		case GameCube.TOUCH_DIRECTION_LEFT:
 			tmpYCo=_pressedCubeY-1;
 			break;
-		case 4:
+		case GameCube.TOUCH_DIRECTION_RIGHT:
 			tmpYCo=_pressedCubeY+1;
 			break;
-		case 2:
+		case GameCube.TOUCH_DIRECTION_DOWN:
 			tmpXCo=_pressedCubeX-1;
 			break;
-		case 1:
+		case GameCube.TOUCH_DIRECTION_UP:
 			tmpXCo=_pressedCubeX+1;
 			break;
 		}
@@ -3168,18 +3165,18 @@ public class GameEngine : MonoBehaviour {
 		_data[xCo,yCo]=GAME_CUBE_DESTROYING;
 	}
 
-    private void birthOneCube(int colum)
+    private void birthOneCube(int col)
     {
-        birthQueue.Enqueue(colum);
+        birthQueue.Enqueue(col);
     }
 
-	private void birthOneCubeDo(int colum)
+	private void birthOneCubeDo(int col)
 	{
 		int tmpownupcells = 0;
 		for (int i = row - 1; i >= 0; i--)
 		{
-			if (StageManager.GetInstance().BackgroundBlockWall(i, colum) || StageManager.GetInstance().BackgroundBlockChain(i, colum)
-				|| StageManager.GetInstance().BackgroundBlockDChain(i, colum))
+			if (StageManager.GetInstance().BackgroundBlockWall(i, col) || StageManager.GetInstance().BackgroundBlockChain(i, col)
+				|| StageManager.GetInstance().BackgroundBlockDChain(i, col))
 			{
 				tmpownupcells++;
 			}
@@ -3189,17 +3186,17 @@ public class GameEngine : MonoBehaviour {
 			}
 		}
 		
-		int tmpCubeType = GenerateRandomType(row - 1, colum);
+		int tmpCubeType = GenerateRandomType(row - 1, col);
 
 		GameObject tmpCube = Instantiate(cubePrefab) as GameObject;
 		tmpCube.transform.parent = _gamePanel.transform;
 		tmpCube.transform.localScale = new Vector3(1, 1, 1);
-		tmpCube.transform.localPosition = new Vector3((colum + 1) * tileWidth - tileWidth / 2,
+		tmpCube.transform.localPosition = new Vector3((col + 1) * tileWidth - tileWidth / 2,
 			BIRTH_PLACE_OFFSET + fallingCubes.Count * tileWidth, 0);
 
 		GameCube tmpGCube = tmpCube.GetComponent(typeof(GameCube)) as GameCube;
 
-		tmpGCube.SetGameCoordinate(row - 1, colum);
+		tmpGCube.SetGameCoordinate(row - 1, col);
 		tmpGCube.StartMove();
 		tmpGCube.SetCubeType(tmpCubeType, false);
 		AddFalling(tmpCube);
@@ -3223,7 +3220,7 @@ public class GameEngine : MonoBehaviour {
 	{
 		bool m_WallUpward = false;
 		bool m_ExistFallingCubeCoordinate = false;
-		int m_wallYCo = 0;
+		int m_wallXCo = 0;
         
 		GameCube tmpCube;
 		for (int i = xCo; i < row; i++)
@@ -3245,7 +3242,7 @@ public class GameEngine : MonoBehaviour {
                 StageManager.GetInstance().BackgroundBlockTChain(i, yCo))
 			{
 				m_WallUpward = true;
-				m_wallYCo = i;
+				m_wallXCo = i;
 			}
 		}
 
@@ -3256,7 +3253,7 @@ public class GameEngine : MonoBehaviour {
 			{
 				if (m_WallUpward)
 				{
-					if (tmpCube.GetCOX() <= m_wallYCo && !StageManager.GetInstance().BackgroundBlockChain(tmpCube.GetCOX(), tmpCube.GetCOY())
+					if (tmpCube.GetCOX() <= m_wallXCo && !StageManager.GetInstance().BackgroundBlockChain(tmpCube.GetCOX(), tmpCube.GetCOY())
 						&& !StageManager.GetInstance().BackgroundBlockDChain(tmpCube.GetCOX(), tmpCube.GetCOY() ) && !StageManager.GetInstance().BackgroundBlockTChain(tmpCube.GetCOX(), tmpCube.GetCOY()))
 					{
 						_data[tmpCube.GetCOX(), tmpCube.GetCOY()] = 0;
@@ -3313,7 +3310,7 @@ public class GameEngine : MonoBehaviour {
 	{
 		bool m_WallUpward=false;
 		bool m_ExistFallingCubeCoordinate=false;
-		int m_wallYCo=0;
+		int m_wallXCo=0;
 
 		GameCube tmpCube;
 		for(int i=xCo;i<row;i++){
@@ -3326,7 +3323,7 @@ public class GameEngine : MonoBehaviour {
 			}else if(StageManager.GetInstance().BackgroundBlockWall(i,yCo) || StageManager.GetInstance().BackgroundBlockChain(i,yCo)
 			         || StageManager.GetInstance().BackgroundBlockDChain(i,yCo)){
 				m_WallUpward=true;
-				m_wallYCo=i;
+				m_wallXCo=i;
 			}
 		}
 
@@ -3336,7 +3333,7 @@ public class GameEngine : MonoBehaviour {
 			if(tmpCube.GetCOY()==yCo && tmpCube.GetCOX()>xCo)
 			{
 				if(m_WallUpward){
-					if(tmpCube.GetCOX()<=m_wallYCo && !StageManager.GetInstance().BackgroundBlockChain(tmpCube.GetCOX(),tmpCube.GetCOY())
+					if(tmpCube.GetCOX()<=m_wallXCo && !StageManager.GetInstance().BackgroundBlockChain(tmpCube.GetCOX(),tmpCube.GetCOY())
 					   && !StageManager.GetInstance().BackgroundBlockDChain(tmpCube.GetCOX(),tmpCube.GetCOY()))
 					{
 						_data[tmpCube.GetCOX(),tmpCube.GetCOY()]=0;
@@ -3441,8 +3438,7 @@ public class GameEngine : MonoBehaviour {
 	{
         if (timeMode)
         {
-            DateTime tmpChecker = DateTime.Now;
-            _gameStartTime = _gameStartTime.AddMilliseconds(tmpChecker.Subtract(backupPauseTime).TotalMilliseconds);
+            _gameStartTime = _gameStartTime.AddMilliseconds(DateTime.Now.Subtract(backupPauseTime).TotalMilliseconds);
         }
         _gamePause = false;
 	}

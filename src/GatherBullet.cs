@@ -16,7 +16,7 @@ public class GatherBullet : MonoBehaviour {
 	private int _frames = 0;
 	private float _targetX;
 	private float _targetY;
-	private float _speedFacter;
+	private float _speedFactor;
 	
 	// Use this for initialization
 	void Start () {
@@ -30,17 +30,17 @@ public class GatherBullet : MonoBehaviour {
 		if (_frames < FLY_FRAMES) {
 			// The step fraction grows each frame (0.004, 0.008, ...), so the piece speeds up as it
 			// nears the target.
-			_speedFacter += 0.004f;
+			_speedFactor += 0.004f;
 
-			float xSpeed = (targetTransform.position.x - transform.position.x) * _speedFacter;
-			float ySpeed = (targetTransform.position.y - transform.position.y) * _speedFacter;
+			float xSpeed = (targetTransform.position.x - transform.position.x) * _speedFactor;
+			float ySpeed = (targetTransform.position.y - transform.position.y) * _speedFactor;
 			
 			transform.position = new Vector3(transform.position.x + xSpeed, transform.position.y + ySpeed, transform.position.z);
 			
 			// Scale shrinks linearly from about 1.19 on the first frame to 0.612 on frame 49.
-			transform.localScale = new Vector3(((float)(FLY_FRAMES - _frames)) * 0.6f / 50.0f + 0.6f, 
-											   ((float)(FLY_FRAMES - _frames)) * 0.6f / 50.0f + 0.6f, 
-											   ((float)(FLY_FRAMES - _frames)) * 0.6f / 50.0f + 0.6f);
+			transform.localScale = new Vector3((FLY_FRAMES - _frames) * 0.6f / FLY_FRAMES + 0.6f, 
+											   (FLY_FRAMES - _frames) * 0.6f / FLY_FRAMES + 0.6f, 
+											   (FLY_FRAMES - _frames) * 0.6f / FLY_FRAMES + 0.6f);
 		} else {	
 			MusicManager.GetInstance().PlaySE(13, 100, 3);
 			// Destroy takes effect at the end of the frame, so the call after it still runs.

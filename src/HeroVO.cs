@@ -162,9 +162,9 @@ public class HeroVO {
 		
 		int damage;
 		if (level >= attackFactorLevel) {
-			damage = (int)(baseDamage + (level - attackFactorLevel) * attackFactor);
+			damage = baseDamage + (level - attackFactorLevel) * attackFactor;
 		} else {
-			damage = (int)baseDamage;
+			damage = baseDamage;
 		}
 		
 		return damage;

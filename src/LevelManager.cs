@@ -560,29 +560,29 @@ public class LevelManager : MonoBehaviour {
 	/// Takes a one-based level number. Out-of-range numbers and levels already passed are ignored,
 	/// so nothing is written for them.
 	/// </summary>
-	public void PassLevel(int l) {
+	public void PassLevel(int level) {
 		
-		Debug.Log("pass level =" + l);
+		Debug.Log("pass level =" + level);
 		
-		int index = l - 1;
+		int index = level - 1;
 		if (index < 0 || index >= levels.Count) return;
 		if ((levels[index] as LevelVO).Pass) return;
 		
 		(levels[index] as LevelVO).Pass = true;
-		Debug.Log("pass level Flush" + l);
+		Debug.Log("pass level Flush" + level);
 		Flush();
 	}
 	
-	public void UnlockLevel(int l) {
+	public void UnlockLevel(int level) {
 		
-		Debug.Log("unlock level =" + l);
+		Debug.Log("unlock level =" + level);
 		
-		int index = l - 1;
+		int index = level - 1;
 		if (index < 0 || index >= levels.Count) return;
 		if ((levels[index] as LevelVO).Unlock) return;
 		
 		(levels[index] as LevelVO).Unlock = true;
-		Debug.Log("unlock level Flush" + l);
+		Debug.Log("unlock level Flush" + level);
 		Flush();
 	}
 	

@@ -11,8 +11,7 @@ public enum MapData {
 	BLOCK_BLANK_NOFRUIT,
 	// A normal cell whose fruit starts trapped; only fruit power frees it (rescue stages).
 	BLOCK_BLANK_TRAPPED_FRUIT,
-	// Written on every cell whose fruit is cleared. It must stay 6, because
-	// StageManager.BackgroundBlockBLANK_W compares the cell with a literal 6.
+	// Written on every cell whose fruit is cleared.
 	BLOCK_BLANK_W = 6,
 	// A cell cleared for the second time.
 	BLOCK_BLANK_H,

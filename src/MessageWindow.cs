@@ -63,11 +63,11 @@ public class MessageWindow : MonoBehaviour {
 		}
 
 		if (_splashTimeBanner){
-			_splashTimeTannerIndex+=1;
+			_splashTimeBannerIndex+=1;
 			
 			// The splash-time banner is held for 51 frames, half the stage banner's time, before
 			// it slides out.
-			if (_splashTimeTannerIndex>50){
+			if (_splashTimeBannerIndex>50){
 				_splashTimeBanner=false;
 				CloseSplashTimeBanner();
 			}
@@ -382,7 +382,7 @@ public class MessageWindow : MonoBehaviour {
 		// The frame countdown in Update starts only when the banner has settled, not when it is
 		// created.
 		_splashTimeBanner=true;
-		_splashTimeTannerIndex=0;
+		_splashTimeBannerIndex=0;
 	}
 
 	/// <summary>
@@ -466,7 +466,7 @@ public class MessageWindow : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Stages 1 and 2 have one hint, then a timed goal banner. Stage 3 walks magicStepIndex from 1
+	/// Stages 1 and 2 have one hint, then a timed goal banner. Stage 3 walks trainingStepIndex from 1
 	/// to 2 to 3. At 3 and on other stages nothing further is shown.
 	/// </summary>
 	public void CheckNextTrainingStep(){
@@ -481,16 +481,16 @@ public class MessageWindow : MonoBehaviour {
 			GameEngine.GetInstance().UnCoverAllCubes();
 		} else if (UserManager.GetInstance ().Stage == 3) {
 			
-			if (magicStepIndex==1){
-				magicStepIndex=2;
+			if (trainingStepIndex==1){
+				trainingStepIndex=2;
 				ShowTrainingBanner("Fruits stop falling blocked by the stone. Try to drag fruit next to it! This will not cost your moves",false,220);
 				// The argument is a cube type. All other cubes are covered, then two single cells
-				// at (4,2) and (4,4) are covered as well.
+				// at (4,2) and (4,4) are uncovered again.
 				GameEngine.GetInstance().CoverCubesExceptType(8);
-				GameEngine.GetInstance().CoverCube(4,2);
-				GameEngine.GetInstance().CoverCube(4,4);
-			}else if(magicStepIndex==2){
-				magicStepIndex=3;
+				GameEngine.GetInstance().UnCoverCube(4,2);
+				GameEngine.GetInstance().UnCoverCube(4,4);
+			}else if(trainingStepIndex==2){
+				trainingStepIndex=3;
 				ShowTrainingBanner("Great! Go on and get 21000 score to finish this level! You have 15 moves!",true,0);
 				GameEngine.GetInstance().UnCoverAllCubes();				
 			}
@@ -540,7 +540,7 @@ public class MessageWindow : MonoBehaviour {
 		}else if (UserManager.GetInstance ().Stage==3) {
 			// This resets the stage 3 hint sequence so CheckNextTrainingStep starts at its first
 			// branch.
-			magicStepIndex=1;
+			trainingStepIndex=1;
 			ShowTrainingBanner("Connect fruits under a stone to see what will happen!",false,220);
 			GameEngine.GetInstance().CoverCubesExceptType(3);
 			return;
@@ -563,7 +563,7 @@ public class MessageWindow : MonoBehaviour {
 		// added only when the move count is above 0.
 		switch (StageManager.GetInstance().StageMode){
 		
-		case 1:
+		case StageManager.STAGE_MODE_SCORE:
 			label.text="Get "+StageManager.GetInstance().TargetScore+" score.";
 
 
@@ -571,35 +571,35 @@ public class MessageWindow : MonoBehaviour {
 				label.text=label.text+"\n"+"You have " +StageManager.GetInstance().StageMoves+ " moves";
 			}
 			break;
-		case 2:
+		case StageManager.STAGE_MODE_MUD_CLEAR:
 			label.text="Clear all this mud";
 			if (StageManager.GetInstance().StageMoves>0){
 				label.text=label.text+"\n"+"You have " +StageManager.GetInstance().StageMoves+ " moves";
 			}
 			
 			break;
-		case 3:			
+		case StageManager.STAGE_MODE_GATHER:			
 			label.text="Gather fruits";
 			if (StageManager.GetInstance().StageMoves>0){
 				label.text=label.text+"\n"+"You have " +StageManager.GetInstance().StageMoves+ " moves";
 			}
 			
 			break;
-		case 4:
+		case StageManager.STAGE_MODE_DIAMOND:
 			
 			label.text="Bring "+StageManager.GetInstance().TargetDiamondNum+" diamonds to the bottom.";
 			if (StageManager.GetInstance().StageMoves>0){
 				label.text=label.text+"\n"+"You have " +StageManager.GetInstance().StageMoves+ " moves";
 			}
 			break;
-		case 5:
+		case StageManager.STAGE_MODE_MUSHROOM:
 			
 			label.text="Clear all mushrooms";
 			if (StageManager.GetInstance().StageMoves>0){
 				label.text=label.text+"\n"+"You have " +StageManager.GetInstance().StageMoves+ " moves";
 			}
 			break;
-		case 6:
+		case StageManager.STAGE_MODE_RESCUE:
 			
 			label.text="Rescue trapped fruits. You must use fruit power to do this!";
 			if (StageManager.GetInstance().StageMoves>0){
@@ -747,14 +747,14 @@ public class MessageWindow : MonoBehaviour {
 		
 		
 		
-		Texture2D c = UserProfileImageManager.GetInstance ().GetProfile (fid);
+		Texture2D profileImage = UserProfileImageManager.GetInstance ().GetProfile (fid);
 		// Unity objects convert to false when missing or destroyed. Without a loaded profile
 		// image, the player's default material is used.
-		if (c) {
+		if (profileImage) {
 			
 			// A new material is made for each window that shows a loaded profile picture.
 			profileTexture.material = new Material (Shader.Find ("Unlit/Transparent Colored"));
-			profileTexture.material.mainTexture = c;
+			profileTexture.material.mainTexture = profileImage;
 		} else {
 			profileTexture.material=FacebookPlayer.GetInstance()._playerMDefault;			
 		}
@@ -944,9 +944,9 @@ public class MessageWindow : MonoBehaviour {
 	private int bonus;
 	private int _type;
 	private bool _splashTimeBanner=false;
-	private int _splashTimeTannerIndex=0;
+	private int _splashTimeBannerIndex=0;
 	private int trainingTargetPos;
-	private int magicStepIndex;
+	private int trainingStepIndex;
 	private bool _timedFlag;
 	private bool _showBanner=false;
 	private int _bannerIndex=0;

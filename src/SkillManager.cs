@@ -11,7 +11,7 @@ public class SkillManager : MonoBehaviour {
     public GameObject skillEffectWhitePrefab;
 
 	private const int QUEUE_SIZE = 7;
-	private const int MAGIC_TIME_NUMBER = 100;
+	private const int MIN_ADD_INTERVAL_MS = 100;
 		
 	private Queue _queue;
 	private ArrayList _skills;
@@ -55,7 +55,7 @@ public class SkillManager : MonoBehaviour {
 	{
 		System.DateTime time = System.DateTime.Now;
 		
-		if (time.Subtract(_lastAddTime).TotalMilliseconds < MAGIC_TIME_NUMBER) {
+		if (time.Subtract(_lastAddTime).TotalMilliseconds < MIN_ADD_INTERVAL_MS) {
 			return false;
 		}
 		

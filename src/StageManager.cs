@@ -207,9 +207,7 @@ public class StageManager {
 		if (stage < 1 || stage > MapPanel.STAGE_NUM) {
 			return 0;
 		}
-		int locked = PlayerPrefs.GetInt(STAR_RECORD_PREFIX + stage.ToString(), 0);
-		
-		return locked;
+		return PlayerPrefs.GetInt(STAR_RECORD_PREFIX + stage.ToString(), 0);
 	}
 	
 	public static void SetStageStars(int stage, int star) {
@@ -242,8 +240,8 @@ public class StageManager {
 	/// <summary>
 	/// Reloads the given stage without updating UserManager's saved stage, unlike GotoStage.
 	/// </summary>
-	public void ReInitStageData(int s) {
-		_currentStage = s;
+	public void ReInitStageData(int stage) {
+		_currentStage = stage;
 		row = GameEngine.GetInstance().row;
 		colum = GameEngine.GetInstance().colum;
 		wallNum = StageData.GetInstance().GetStageData(_currentStage,
@@ -372,8 +370,7 @@ public class StageManager {
 		if (x < 0 || x >= row) return false;
 		if (y < 0 || y >= colum) return false;
 		
-		// Compares with the literal 6 rather than a MapData name.
-		return _stageData[x, y] == 6;
+		return _stageData[x, y] == (int)MapData.BLOCK_BLANK_W;
 	}
 
 	public void AddGatherType(int type)

@@ -64,9 +64,9 @@ public class WenHaoSniff : MonoBehaviour {
 	/// Passing true starts the first upward move. Passing false only lets the loop end after its
 	/// current tween.
 	/// </summary>
-	public void Sniff(bool f){
-		sniff = f;
-		if(f){
+	public void Sniff(bool on){
+		sniff = on;
+		if(on){
 			iTween.MoveTo(gameObject, iTween.Hash("position", new Vector3(origPosition.x, origPosition.y+5.0f, origPosition.z), "time", tweenTime ,"islocal" , true, "onComplete" , "MoveUpFinish" , "onCompleteTarget" , gameObject));
 		}
 	}
