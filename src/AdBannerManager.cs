@@ -280,12 +280,12 @@ public class AdBannerManager : MonoBehaviour {
 						if ( currentNextType == interstitialNextType ) {
 							interstitialNextType ++;
 							if (interstitialNextType >= INTERSTITIAL_TYPE_MAX) {
-								interstitialNextType = 1; // rewind to begin
+								interstitialNextType = INTERSTITIAL_TYPE_CB; // rewind to begin
 							}
 						}
 						
 						Chartboost.CBBinding.showInterstitial("default");
-						loopShowType = 1;
+						loopShowType = INTERSTITIAL_TYPE_CB;
 					}
 				break;
 				
@@ -297,7 +297,7 @@ public class AdBannerManager : MonoBehaviour {
 						if ( currentNextType == interstitialNextType ) {
 							interstitialNextType ++;
 							if (interstitialNextType >= INTERSTITIAL_TYPE_MAX) {
-								interstitialNextType = 1; // rewind to begin
+								interstitialNextType = INTERSTITIAL_TYPE_CB; // rewind to begin
 							}
 						}
 						
@@ -305,7 +305,7 @@ public class AdBannerManager : MonoBehaviour {
 						Upsight.sendContentRequest("bootup",true,true,null);
 						// Cleared here so later checks treat Upsight as needing a new preload.
 						UpsightADS.GetInstance().ADSCached = false;
-						loopShowType = 2;
+						loopShowType = INTERSTITIAL_TYPE_UPSIGHT;
 					}
 				
 					break;
@@ -318,19 +318,19 @@ public class AdBannerManager : MonoBehaviour {
 						if ( currentNextType == interstitialNextType ) {
 							interstitialNextType ++;
 							if (interstitialNextType >= INTERSTITIAL_TYPE_MAX) {
-								interstitialNextType = 1; // rewind to begin
+								interstitialNextType = INTERSTITIAL_TYPE_CB; // rewind to begin
 							}
 						}
 						
 						interstitial.Show();
-						loopShowType = 3;
+						loopShowType = INTERSTITIAL_TYPE_ADMOB;
 					}
 					break;
 			}
 
 			currentNextType ++;
 			if (currentNextType >= INTERSTITIAL_TYPE_MAX) {
-				currentNextType = 1; // rewind to begin
+				currentNextType = INTERSTITIAL_TYPE_CB; // rewind to begin
 			}
 		}
 		
@@ -346,7 +346,7 @@ public class AdBannerManager : MonoBehaviour {
 				Chartboost.CBBinding.cacheInterstitial("default");
 				Upsight.preloadContentRequest("bootup",null);
 				break;
-			case 1:
+			case INTERSTITIAL_TYPE_CB:
 				Debug.Log(MY_AD_LOG + "  MMMMMMMMMMM  start cache CB and Upsight and Admob");
 				if ( Chartboost.CBBinding.hasCachedInterstitial("default")==false) {
 					Debug.Log( MY_AD_LOG + "  _+_+_+_+_+_+_+_+  start cache CB");
@@ -363,7 +363,7 @@ public class AdBannerManager : MonoBehaviour {
 					RequestInterstitial ();
 				}
 				break;
-			case 2:
+			case INTERSTITIAL_TYPE_UPSIGHT:
 				Debug.Log(MY_AD_LOG + "  MMMMMMMMMMM  start cache CB and Admob");
 				if ( Chartboost.CBBinding.hasCachedInterstitial("default")==false) {
 					Debug.Log(MY_AD_LOG + "  _+_+_+_+_+_+_+_+  start cache CB");
@@ -375,7 +375,7 @@ public class AdBannerManager : MonoBehaviour {
 					RequestInterstitial ();
 				}
 				break;
-			case 3:
+			case INTERSTITIAL_TYPE_ADMOB:
 				Debug.Log(MY_AD_LOG + "  MMMMMMMMMMM  start cache CB and Upsight");
 				if ( Chartboost.CBBinding.hasCachedInterstitial("default")==false) {
 					Debug.Log(MY_AD_LOG + "  _+_+_+_+_+_+_+_+  start cache CB");
@@ -504,7 +504,7 @@ public class AdBannerManager : MonoBehaviour {
 	/// <summary>
 	/// Next network in the rotation, kept within 1..3. It starts at Chartboost.
 	/// </summary>
-	private int interstitialNextType = 1;
+	private int interstitialNextType = INTERSTITIAL_TYPE_CB;
 	
 	public void HandleInterstitialLoaded(object sender, EventArgs args) {
 		Debug.Log (MY_AD_LOG + "  HandleInterstitialLoaded event received.");

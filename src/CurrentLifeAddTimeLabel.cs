@@ -17,7 +17,7 @@ public class CurrentLifeAddTimeLabel : MonoBehaviour {
 		if (magicFlag && LifeManager.GetInstance().LifeFull) {
 			_label.text = "00:00";
 		} else {
-			_label.text = LifeManager.GetInstance().GetTimeSinceLastGame();
+			_label.text = LifeManager.GetInstance().GetTimeToNextLife();
 		}
 		
 	}

@@ -104,9 +104,7 @@ public class FacebookLeaderboardPannel : MonoBehaviour
 			return FB.AccessToken;
 		}
 		
-		string r = PlayerPrefs.GetString(FACEBOOK_TOKEN_RECORD, string.Empty);
-		
-		return r;
+		return PlayerPrefs.GetString(FACEBOOK_TOKEN_RECORD, string.Empty);
 	}
 	
 	void SaveFriendsRecord(string txt)
@@ -175,8 +173,7 @@ public class FacebookLeaderboardPannel : MonoBehaviour
 	/// </summary>
 	public void CheckURI()
 	{
-		string theURL = null;
-		theURL = IAPConnection.GetInstance().GetFURL();
+		string theURL = IAPConnection.GetInstance().GetFURL();
 		string sourceApp = IAPConnection.GetInstance().GetFSourceApp();
 		if(theURL == null || sourceApp == null)
 			return;
@@ -205,20 +202,20 @@ public class FacebookLeaderboardPannel : MonoBehaviour
 		
 		Debug.Log("URL = "+theURL);
 
-		int indexOfsss= theURL.IndexOf("request_ids=");
+		int indexOfRequestIds= theURL.IndexOf("request_ids=");
 		int indexOfREF = theURL.IndexOf("&ref=");
 		
-		Debug.Log("index request_ids = "+indexOfsss+", ref index="+indexOfREF);
+		Debug.Log("index request_ids = "+indexOfRequestIds+", ref index="+indexOfREF);
 		
 		string t ;
 		// Both markers must exist and "&ref=" must come after the key. Otherwise urlRequestIds
 		// keeps whatever it held before, and the check below decides on that.
-		if(indexOfsss>=0&&indexOfREF>=0&&indexOfREF>indexOfsss+12)
+		if(indexOfRequestIds>=0&&indexOfREF>=0&&indexOfREF>indexOfRequestIds+12)
 		{
 			// 12 is the length of "request_ids=", so the substring runs from just after that key
 			// up to "&ref=". For "...request_ids=11,22&ref=x" it yields "11,22", which is split on
 			// commas below.
-			t = theURL.Substring(indexOfsss+12, indexOfREF-indexOfsss-12);
+			t = theURL.Substring(indexOfRequestIds+12, indexOfREF-indexOfRequestIds-12);
 			Debug.Log("request id string="+t);
 			
 			urlRequestIds = t.Split(',');
@@ -400,18 +397,18 @@ public class FacebookLeaderboardPannel : MonoBehaviour
 		
 		var dict = MiniJSON.Json.Deserialize(txt) as Dictionary<string, object>;
 		
-		List<object> m_data = dict["data"] as List<object>;
-		if(m_data.Count>0)
+		List<object> data = dict["data"] as List<object>;
+		if(data.Count>0)
 		{
-			urlRequestIds = new string[m_data.Count];
-			requestIDsToBeDeleted = new string[m_data.Count];
+			urlRequestIds = new string[data.Count];
+			requestIDsToBeDeleted = new string[data.Count];
 		}
 		// The request list is cleared and then rebuilt from this response, so it always mirrors
 		// the latest server fetch.
 		gRequestItems.Clear();
-		for(int i=0; i < m_data.Count; i++)
+		for(int i=0; i < data.Count; i++)
 		{
-			Dictionary<string, object> row = m_data[i] as Dictionary<string, object>;
+			Dictionary<string, object> row = data[i] as Dictionary<string, object>;
 
 			if(row.ContainsKey("from"))
 			{

@@ -94,8 +94,7 @@ public class GlobalLeaderBoardPanel : MonoBehaviour {
 			
 			// The prefab must carry AdsAppClick. The number passed to SetAppID selects which app a
 			// click opens.
-			AdsAppClick ass = (obj.GetComponent(typeof(AdsAppClick)) as AdsAppClick);
-			ass.SetAppID(6);
+			(obj.GetComponent(typeof(AdsAppClick)) as AdsAppClick).SetAppID(6);
 		}
 		
 		/////////////////////////////////////////////
@@ -115,8 +114,7 @@ public class GlobalLeaderBoardPanel : MonoBehaviour {
 			iconSprite.spriteName = "pop stone";
 			bookSprite.spriteName = "free";
 			
-			AdsAppClick ass = (obj.GetComponent(typeof(AdsAppClick)) as AdsAppClick);
-			ass.SetAppID(1);
+			(obj.GetComponent(typeof(AdsAppClick)) as AdsAppClick).SetAppID(1);
 		}
 		
 		/////////////////////////////////////////////
@@ -136,8 +134,7 @@ public class GlobalLeaderBoardPanel : MonoBehaviour {
 			iconSprite.spriteName = "pop star";
 			bookSprite.spriteName = "hot";
 			
-			AdsAppClick ass = (obj.GetComponent(typeof(AdsAppClick)) as AdsAppClick);
-			ass.SetAppID(2);
+			(obj.GetComponent(typeof(AdsAppClick)) as AdsAppClick).SetAppID(2);
 		}
 		
 		/////////////////////////////////////////////
@@ -157,8 +154,7 @@ public class GlobalLeaderBoardPanel : MonoBehaviour {
 			iconSprite.spriteName = "galactic gem";
 			bookSprite.spriteName = "new arrival";
 
-			AdsAppClick ass = (obj.GetComponent(typeof(AdsAppClick)) as AdsAppClick);
-			ass.SetAppID(3);
+			(obj.GetComponent(typeof(AdsAppClick)) as AdsAppClick).SetAppID(3);
 		}
 
 		/////////////////////////////////////////////
@@ -178,8 +174,7 @@ public class GlobalLeaderBoardPanel : MonoBehaviour {
 			iconSprite.spriteName = "super jewels quest";
 			bookSprite.spriteName = "free";
 			
-			AdsAppClick ass = (obj.GetComponent(typeof(AdsAppClick)) as AdsAppClick);
-			ass.SetAppID(4);
+			(obj.GetComponent(typeof(AdsAppClick)) as AdsAppClick).SetAppID(4);
 		}
 
 		/////////////////////////////////////////////
@@ -199,8 +194,7 @@ public class GlobalLeaderBoardPanel : MonoBehaviour {
 			iconSprite.spriteName = "jewelsquest";
 			bookSprite.spriteName = "hot";
 			
-			AdsAppClick ass = (obj.GetComponent(typeof(AdsAppClick)) as AdsAppClick);
-			ass.SetAppID(5);
+			(obj.GetComponent(typeof(AdsAppClick)) as AdsAppClick).SetAppID(5);
 		}
 
 		// Rows are added in code order, so this call lays out the final list with the loading row

@@ -62,7 +62,7 @@ public class LifeManager : MonoBehaviour {
 		return _instance;
 	}
 	
-	public void GetTimeSinceLastGame(out int m, out int s) {
+	public void GetTimeToNextLife(out int m, out int s) {
 		if (currentLives >= maxLivesCount) {
 			m = s = 0;
 			return;
@@ -78,7 +78,7 @@ public class LifeManager : MonoBehaviour {
 		s = (LifeManager.LIFE_GROW_TIME_MINUTE - s) % LifeManager.LIFE_GROW_TIME_MINUTE;
 	}
 	
-	public String GetTimeSinceLastGame() {
+	public String GetTimeToNextLife() {
 		if (currentLives >= maxLivesCount) {
 			return "Full";
 		}

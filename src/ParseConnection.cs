@@ -231,7 +231,7 @@ public class ParseConnection : MonoBehaviour
 				string level_temp = "{\"facebookId\":\"" + FB.UserId + "\",";
 				for(int i=0; i<MapPanel.STAGE_NUM; i++)
 				{
-					level_temp += "\"level" + Mathf.RoundToInt(i + 1) + "\":" + StageManager.StageScore(i + 1);
+					level_temp += "\"level" + (i + 1) + "\":" + StageManager.StageScore(i + 1);
 					
 					if(i < MapPanel.STAGE_NUM - 1)
 					{
@@ -245,14 +245,14 @@ public class ParseConnection : MonoBehaviour
 				request.AddHeader("X-Parse-Application-Id", PARSE_APP_ID);
 				request.AddHeader("X-Parse-REST-API-Key", REST_API_KEY);
 				request.AddHeader("Content-Type", "application/json");
-				request.Send((System.Action<HTTP.Response>)NewLocalScoreToServerHandler);
+				request.Send(NewLocalScoreToServerHandler);
 			}
 			else
 			{
 				string level_temp = "{\"facebookId\":\"" + FB.UserId + "\",";
 				for(int i=0; i<MapPanel.STAGE_NUM; i++)
 				{
-					level_temp += "\"level" + Mathf.RoundToInt(i + 1) + "\":" + StageManager.StageScore(i + 1).ToString();
+					level_temp += "\"level" + (i + 1) + "\":" + StageManager.StageScore(i + 1).ToString();
 					
 					if(i < MapPanel.STAGE_NUM - 1)
 					{
@@ -265,7 +265,7 @@ public class ParseConnection : MonoBehaviour
 				request.AddHeader("X-Parse-Application-Id", PARSE_APP_ID);
 				request.AddHeader("X-Parse-REST-API-Key", REST_API_KEY);
 				request.AddHeader("Content-Type", "application/json");
-				request.Send((System.Action<HTTP.Response>)UpdateLocalScoreToServerHandler);
+				request.Send(UpdateLocalScoreToServerHandler);
 
 				Debug.Log("UpdateLocalScoreToServer   update object to server");
 			}
@@ -286,10 +286,9 @@ public class ParseConnection : MonoBehaviour
 	private void NewLocalScoreToServerHandler(HTTP.Response response)
 	{
 		Debug.Log("!!!!!!!! NewLocalScoreToServerHandler Text=" + response.Text);
-		var text = response.Text.ToString();
 		// Expects a JSON body with "objectId". Without it, the key lookup throws before the id or
 		// the time is saved.
-		var dict = Json.Deserialize(text) as Dictionary<string, object>;                              
+		var dict = Json.Deserialize(response.Text) as Dictionary<string, object>;                              
 		Debug.Log("!!!!!!!! NewLocalScoreToServerHandler id=" + dict["objectId"]);
 		_parseObjectId = dict["objectId"].ToString();
 		SetParseObjectId();
@@ -339,7 +338,7 @@ public class ParseConnection : MonoBehaviour
 			HTTP.Request request = new HTTP.Request("GET", apiUrl, bodyRaw);
 			request.AddHeader("X-Parse-Application-Id", PARSE_APP_ID);
 			request.AddHeader("X-Parse-REST-API-Key", REST_API_KEY);
-			request.Send((System.Action<HTTP.Response>)RetrieveScoresFromServerHandler);
+			request.Send(RetrieveScoresFromServerHandler);
 
 			_pendingRetrieveOperation = true;
 		}

@@ -83,9 +83,9 @@ public class UserManager {
 		Debug.Log("User data parse record succeed.");
 		_name = System.Text.Encoding.Default.GetString(data, 0, NAME_LEN).TrimEnd('\0');
 		_highScore = BitConverter.ToInt32(data, NAME_LEN);
-		_stage = BitConverter.ToInt32(data, 10 + 4);
+		_stage = BitConverter.ToInt32(data, NAME_LEN + 4);
 		
-		_corns = BitConverter.ToInt32(data, 10 + 4 + 4);
+		_corns = BitConverter.ToInt32(data, NAME_LEN + 4 + 4);
 		
 		_plus2Min = BitConverter.ToBoolean(data, 22);
 		_plus5Min = BitConverter.ToBoolean(data, 23);

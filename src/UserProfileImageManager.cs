@@ -48,9 +48,9 @@ public class UserProfileImageManager : MonoBehaviour
 		Debug.Log("UserProfileImageManager GetProfile width=" + w);
 		Debug.Log("UserProfileImageManager GetProfile height=" + h);
 
-		byte[] encodedDataA = System.Convert.FromBase64String(temp);
+		byte[] pngBytes = System.Convert.FromBase64String(temp);
 		Texture2D t = new Texture2D(w, h);	
-		t.LoadImage(encodedDataA);
+		t.LoadImage(pngBytes);
 		return t;
 	}
 
@@ -59,12 +59,12 @@ public class UserProfileImageManager : MonoBehaviour
 		Debug.Log("UserProfileImageManager  SaveProfile  enter");
 		// The picture is stored as base64 PNG text under a key per friend id. Base64 makes the
 		// stored text about 4/3 the size of the PNG bytes.
-		byte[] encodedData = texture.EncodeToPNG();
-		string encodedDataB = System.Convert.ToBase64String(encodedData);
+		byte[] pngBytes = texture.EncodeToPNG();
+		string pngText = System.Convert.ToBase64String(pngBytes);
 
-		Debug.Log("UserProfileImageManager  SaveProfile length=" + encodedDataB.Length);
+		Debug.Log("UserProfileImageManager  SaveProfile length=" + pngText.Length);
 
-		PlayerPrefs.SetString(USER_PROFILE_IMAGE_RECORD_PREFIX + fid, encodedDataB);
+		PlayerPrefs.SetString(USER_PROFILE_IMAGE_RECORD_PREFIX + fid, pngText);
 		PlayerPrefs.SetInt(USER_PROFILE_IMAGE_WIDTH_PREFIX + fid, texture.width);
 		PlayerPrefs.SetInt(USER_PROFILE_IMAGE_HEIGHT_PREFIX + fid, texture.height);
 		PlayerPrefs.Save();
