@@ -66,7 +66,7 @@ public class GameView : MonoBehaviour {
 	void OnApplicationPause(bool pause) {  
 	}	
 	
-	void OnApplicationFocus(bool lose)
+	void OnApplicationFocus(bool hasFocus)
 	{
 	}
 	

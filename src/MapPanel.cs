@@ -105,8 +105,7 @@ public class MapPanel : MonoBehaviour {
 	public void UpdateStageStatus(int stage){
 		if(stage<1 || stage>stageNum)
 			return;
-		StageClickScript sc = (stages[stage-1].GetComponent(typeof(StageClickScript)) as StageClickScript);
-		sc.UpdateStatus();
+		(stages[stage-1].GetComponent(typeof(StageClickScript)) as StageClickScript).UpdateStatus();
 		UpdateCloudMusk();
 	}
 

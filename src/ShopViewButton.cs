@@ -16,6 +16,6 @@ public class ShopViewButton : MonoBehaviour {
 	}
 
 	void OnClick(){
-		UIManager.GetInstance().ShowView(5);
+		UIManager.GetInstance().ShowView((int)UIManager.VIEWIDS.WINDOW_SHOP);
 	}
 }

@@ -55,10 +55,8 @@ public class StageClickScript : MonoBehaviour {
 	/// label and sets "StageOn" as the base sprite for stages with no stars.
 	/// </summary>
 	public void UpdateStatus(){
-		bool lock_tmp = StageManager.StageLocked(_stage);
-		int stars_tmp = StageManager.StageStars(_stage);
-		_locked = lock_tmp;
-		_stars = stars_tmp;
+		_locked = StageManager.StageLocked(_stage);
+		_stars = StageManager.StageStars(_stage);
 		if (_locked){
 			_sprite.spriteName = "StageOff";
 			_label.alpha = 0.0f;

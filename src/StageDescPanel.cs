@@ -28,9 +28,9 @@ public class StageDescPanel : MonoBehaviour {
     //此为显示功能，不是在显示的过程中逐一加载，而是一次性全部加载
     public void PanelPreload()
     {
-        int _stageStars = StageManager.StageStars(UserManager.GetInstance().Stage);
+        int stageStars = StageManager.StageStars(UserManager.GetInstance().Stage);
 
-        if ( _stageStars >= 1 ){
+        if ( stageStars >= 1 ){
 
             _star1.spriteName = "star";
 
@@ -39,7 +39,7 @@ public class StageDescPanel : MonoBehaviour {
             _star1.spriteName = "starOff";
         }
         
-        if( _stageStars >= 2 ){
+        if( stageStars >= 2 ){
 
             _star2.spriteName = "star";
          
@@ -47,7 +47,7 @@ public class StageDescPanel : MonoBehaviour {
             _star2.spriteName = "starOff";
         }
         
-        if( _stageStars >= 3 ){
+        if( stageStars >= 3 ){
           
             _star3.spriteName = "star";
         

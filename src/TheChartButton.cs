@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Opens view 5, the same view as ShopViewButton.
+/// Opens the shop view, the same view as ShopViewButton.
 /// </summary>
 public class TheChartButton : MonoBehaviour {
 
@@ -16,6 +16,6 @@ public class TheChartButton : MonoBehaviour {
 	}
 	
 	void OnClick(){
-		UIManager.GetInstance().ShowView(5);
+		UIManager.GetInstance().ShowView((int)UIManager.VIEWIDS.WINDOW_SHOP);
 	}
 }

@@ -10,14 +10,14 @@ public class UIButtonSplash : MonoBehaviour {
     private bool _splash;
     private int _splashIndex;
     private UISprite _sprite;
-    private Color _orignalColor;
+    private Color _originalColor;
 
 	// Use this for initialization
     void Start()
     {
         _splash = false;
         _sprite = (transform.FindChild("Background")).GetComponent( typeof( UISprite ) ) as UISprite;
-        _orignalColor = _sprite.color;
+        _originalColor = _sprite.color;
     }
 
     // Update is called once per frame
