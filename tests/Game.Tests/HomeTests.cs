@@ -1,4 +1,4 @@
-// Home, lives, coins, store, ads, options, review, windows and saved progress (issue 7), through the
+// Home, lives, coins, store, ads, options, review, windows and saved progress, through the
 // start's scene; the command files in home/ are run as the host runs them.
 using System;
 using System.Collections.Generic;
